@@ -1,0 +1,20 @@
+using System.Windows.Forms;
+
+namespace MELRERO.Common
+{
+	/// <summary>
+	/// Shared horizontal alignment choices for content within a control.
+	/// </summary>
+	public enum HorizontalContentAlignment
+	{
+		Left,
+		Middle,
+		Right,
+	}
+	public enum VerticalContentAlignment
+	{
+		Top,
+		Center,
+		Bottom,
+	}
+}

@@ -1,0 +1,12 @@
+using System.Drawing;
+
+namespace MELRERO.Common
+{
+	/// <summary>
+	/// Implemented by a parent that lends its background image to child controls.
+	/// </summary>
+	public interface ITransparentControlBackground
+	{
+		Image BackgroundImage { get; }
+	}
+}

@@ -1,0 +1,34 @@
+using System.Drawing.Imaging;
+using System.Drawing;
+
+namespace ST.SYMETRO.Classes
+{
+    /// <summary>
+    /// Writes a copy of an image with a line of text stamped near its bottom-left corner.
+    /// </summary>
+    public class ImageHelper
+    {
+        public static void OverlayText(string file1,string file2, string text)
+        {            
+            // Any failure is swallowed, so a missing source or unwritable target leaves no output
+            // and no error.
+            try
+            {
+                Graphics graph = null;
+                System.Drawing.Image sourceImg = new Bitmap(file1);
+                graph = Graphics.FromImage(sourceImg);
+                graph.DrawImage(sourceImg, 0, 0);                
+                SizeF textSize = graph.MeasureString(text, PaintResources.WindowFont);                
+                // Baseline sits 10 pixels above the bottom edge; with a 20-pixel text height on a
+                // 240-pixel image the text starts at y = 210.
+                graph.DrawString(text, PaintResources.WindowFont, PaintResources.YellowBrush, 10, sourceImg.Height - textSize.Height - 10);
+                sourceImg.Save(file2, ImageFormat.Jpeg);
+                graph.Dispose();
+            }
+            catch
+            {
+
+            }
+        }
+    }
+}

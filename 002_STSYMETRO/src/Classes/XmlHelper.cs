@@ -1,0 +1,79 @@
+using System.Xml;
+using System.Globalization;
+using System;
+using System.Linq;
+
+using ST.Common.Helpers;
+using ST.SYMETRO.Classes;
+
+namespace ST.SYMETRO.Classes
+{
+    /// <summary>
+    /// Helper functions for XML files.
+    /// </summary>
+    class XmlHelper
+    {
+        /// <summary>
+        /// Reads an string value from an attribute.
+        /// </summary>
+        /// <param name="element">Element.</param>
+        /// <param name="name">Attribute name.</param>
+        /// <returns>Integer value.</returns>
+        public static int ReadAtttributeInt(XmlElement element, string name)
+        {
+            // A missing, empty or malformed attribute yields 0, so a real 0 cannot be told apart
+            // from an absent value.
+            string value = XmlHelper.ReadAtttributeString(element, name);
+            int result = 0;
+            try
+            {
+                result = int.Parse(value);
+            }
+            catch
+            {
+                // nothing to do
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads an string value from an attribute.
+        /// </summary>
+        /// <param name="element">Element.</param>
+        /// <param name="name">Attribute name.</param>
+        /// <returns>String value.</returns>
+        public static string ReadAtttributeString(XmlElement element, string name)
+        {
+            XmlAttribute attrib = element.Attributes[name];
+            if (attrib == null)
+            {
+                // A missing attribute is returned as an empty string, never null.
+                return string.Empty;
+            }
+            return attrib.Value;
+        }
+
+        /// <summary>
+        /// Reads an string value from an attribute.
+        /// </summary>
+        /// <param name="element">Element.</param>
+        /// <param name="name">Attribute name.</param>
+        /// <returns>Double value.</returns>
+        public static double ReadAtttributeDouble(XmlElement element, string name)
+        {
+            string value = XmlHelper.ReadAtttributeString(element, name);
+            double result = 0;
+            try
+            {
+                // The invariant culture means the decimal separator is always '.', whatever the
+                // device locale. Any parse failure yields 0.
+                result = double.Parse(value, CultureInfo.InvariantCulture.NumberFormat);
+            }
+            catch
+            {
+                // nothing to do
+            }
+            return result;
+        }
+    }
+}
