@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace MELRERO.Common
+namespace ST.Common
 {
 	/// <summary>
 	/// Shared horizontal alignment choices for content within a control.

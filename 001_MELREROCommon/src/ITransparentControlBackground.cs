@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace MELRERO.Common
+namespace ST.Common
 {
 	/// <summary>
 	/// Implemented by a parent that lends its background image to child controls.

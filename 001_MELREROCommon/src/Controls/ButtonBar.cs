@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
-using MELRERO.Common.Helpers;
+using ST.Common.Helpers;
 
-namespace MELRERO.Common.Controls
+namespace ST.Common.Controls
 {
     public class ButtonBar:Control
     {

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
 using System.Drawing;
-using MELRERO.Common.Helpers;
+using ST.Common.Helpers;
 
-namespace MELRERO.Common.Controls
+namespace ST.Common.Controls
 {
 	/// <summary>
 	/// Draws a background image, shaded checked regions, a highlight on the pressed region and a

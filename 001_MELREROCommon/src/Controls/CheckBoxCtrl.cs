@@ -2,9 +2,9 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Imaging;
-using MELRERO.Common.Helpers;
+using ST.Common.Helpers;
 
-namespace MELRERO.Common.Controls
+namespace ST.Common.Controls
 {
     /// <summary>
     /// Checkbox drawn from images; yellow pixels in them are treated as transparent.

@@ -1,9 +1,9 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using MELRERO.Common.Helpers;
+using ST.Common.Helpers;
 
-namespace MELRERO.Common.Controls
+namespace ST.Common.Controls
 {
     /// <summary>
     /// Frame drawn 10 pixels in at the top left and 20 pixels in at the bottom right, so on a

@@ -2,9 +2,9 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Imaging;
-using MELRERO.Common.Helpers;
+using ST.Common.Helpers;
 
-namespace MELRERO.Common.Controls
+namespace ST.Common.Controls
 {
     /// <summary>
     /// Button drawn from images with a transparent key color; pixels of KeyColor show the

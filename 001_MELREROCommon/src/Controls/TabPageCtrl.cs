@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace MELRERO.Common.Controls
+namespace ST.Common.Controls
 {
     /// <summary>
     /// Base for tab pages; the owner calls Shown and Hidden as the page becomes visible or not, and

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace MELRERO.Common.Helpers
+namespace ST.Common.Helpers
 {
     class DeviceHelper
     {

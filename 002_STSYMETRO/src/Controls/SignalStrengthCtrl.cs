@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using ST.SYMETRO.Classes;
 using System.Drawing;
-using MELRERO.Common.Helpers;
+using ST.Common.Helpers;
 
 namespace ST.SYMETRO.Controls
 {

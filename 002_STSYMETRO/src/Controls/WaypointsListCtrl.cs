@@ -5,7 +5,7 @@ namespace ST.SYMETRO.Controls {
     using System.Drawing.Imaging;
     using System.Linq;
     using System.Windows.Forms;
-    using MELRERO.Common.Helpers;
+    using ST.Common.Helpers;
     using ST.SYMETRO.Classes;
     using ST.SYMETRO.Controls;
     using ST.SYMETRO.Properties;

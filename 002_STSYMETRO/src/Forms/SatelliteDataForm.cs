@@ -1,11 +1,11 @@
 using System;
 using System.Windows.Forms;
 using ST.SYMETRO.Classes;
-using MELRERO.Common;
+using ST.Common;
 
-using AlignLabel = MELRERO.Common.Controls.AlignLabel;
+using AlignLabel = ST.Common.Controls.AlignLabel;
 
-using MELRERO.Common.Controls;
+using ST.Common.Controls;
 using System.Drawing;
 using System.Globalization;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using MELRERO.Common.Controls;
+using ST.Common.Controls;
 using ST.SYMETRO.Classes;
 
 namespace ST.SYMETRO.Forms

@@ -1,11 +1,11 @@
 using System.Windows.Forms;
 using System.Drawing;
 using ST.SYMETRO.Classes;
-using MELRERO.Common.Controls;
+using ST.Common.Controls;
 using ST.SYMETRO.Properties;
 using ST.SYMETRO.Forms.Forms;
 using ST.SYMETRO.Views.SettingsViewTabs;
-using MELRERO.Common.Forms;
+using ST.Common.Forms;
 
 namespace ST.SYMETRO.Views
 {

@@ -2,11 +2,11 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using MELRERO.Common.Controls;
+using ST.Common.Controls;
 using System.IO;
 using ST.SYMETRO.Classes;
 using ST.SYMETRO.Forms.Forms;
-using MELRERO.Common.Forms;
+using ST.Common.Forms;
 
 namespace ST.SYMETRO.Views.SettingsViewTabs
 {

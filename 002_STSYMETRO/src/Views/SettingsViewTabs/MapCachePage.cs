@@ -1,6 +1,6 @@
 using System;
 using ST.SYMETRO.Properties;
-using MELRERO.Common.Controls;
+using ST.Common.Controls;
 using System.Windows.Forms;
 using System.IO;
 using Microsoft.WindowsCE.Forms;

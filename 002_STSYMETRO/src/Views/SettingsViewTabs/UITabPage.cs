@@ -1,9 +1,9 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using MELRERO.Common.Controls;
+using ST.Common.Controls;
 using ST.SYMETRO.Classes;
-using MELRERO.Common.Forms;
+using ST.Common.Forms;
 
 namespace ST.SYMETRO.Views.SettingsViewTabs
 {

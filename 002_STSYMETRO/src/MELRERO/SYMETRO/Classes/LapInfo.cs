@@ -1,4 +1,4 @@
-namespace MELRERO.SYMETRO.Classes
+namespace ST.SYMETRO.Classes
 {
   using System;
 

@@ -1,11 +1,11 @@
-namespace MELRERO.SYMETRO.Controls
+namespace ST.SYMETRO.Controls
 {
   using System;
   using System.Drawing;
   using System.Windows.Forms;
-  using MELRERO.Common.Controls;
-  using MELRERO.SYMETRO.Classes;
-  using MELRERO.SYMETRO.Properties;
+  using ST.Common.Controls;
+  using ST.SYMETRO.Classes;
+  using ST.SYMETRO.Properties;
 
 
   /// <summary>

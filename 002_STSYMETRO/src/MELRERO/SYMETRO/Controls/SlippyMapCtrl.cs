@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using MELRERO.SYMETRO.Classes;
+using ST.SYMETRO.Classes;
 using System.Drawing;
 using System.Drawing.Imaging;
-using MELRERO.SYMETRO.Properties;
-using MELRERO.Common.Helpers;
+using ST.SYMETRO.Properties;
+using ST.Common.Helpers;
 
-namespace MELRERO.SYMETRO.Controls
+namespace ST.SYMETRO.Controls
 {
     /// <summary>
     /// Slippy map control

@@ -1,11 +1,11 @@
-namespace MELRERO.SYMETRO.Views
+namespace ST.SYMETRO.Views
 {
   using System;
   using System.Drawing;
   using System.Windows.Forms;
-  using MELRERO.Common.Controls;
-  using MELRERO.SYMETRO.Classes;
-  using MELRERO.SYMETRO.Controls;
+  using ST.Common.Controls;
+  using ST.SYMETRO.Classes;
+  using ST.SYMETRO.Controls;
 
   /// <summary>
   /// Stacks four views at the same place above a button bar, and only one view is visible at a
