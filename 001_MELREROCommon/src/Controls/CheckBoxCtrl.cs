@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Imaging;
 using ST.Common.Helpers;
+using ST.SYMETRO.Properties;
 
 namespace ST.Common.Controls
 {

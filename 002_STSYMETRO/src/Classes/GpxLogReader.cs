@@ -42,7 +42,7 @@ namespace ST.SYMETRO.Classes
             }
             catch (Exception ex)
             {
-                Helper.LogException(Helper.DBG_ERROR, "Exception during GPX loading", ex);
+                Helper.LogException(LogEntryType.Error, "Exception during GPX loading", ex);
             }
 
             return retVal;
@@ -89,7 +89,7 @@ namespace ST.SYMETRO.Classes
             }
             catch (Exception ex)
             {
-                Helper.LogException(Helper.DBG_ERROR, "Exception during GPX loading", ex);
+                Helper.LogException(LogEntryType.Error, "Exception during GPX loading", ex);
             }
 
             return !isWaypoints;
@@ -138,7 +138,7 @@ namespace ST.SYMETRO.Classes
             }
             catch (Exception ex)
             {
-                Helper.LogException(Helper.DBG_ERROR, "Exception during GPX loading", ex);
+                Helper.LogException(LogEntryType.Error, "Exception during GPX loading", ex);
             }
         }
 
@@ -166,7 +166,7 @@ namespace ST.SYMETRO.Classes
             }
             catch (Exception ex)
             {
-                Helper.LogException(Helper.DBG_ERROR, "Exception during GPX loading", ex);
+                Helper.LogException(LogEntryType.Error, "Exception during GPX loading", ex);
             }
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 
-using ST.SYMETRO.GeoCalc;
 
 namespace ST.SYMETRO.Classes
 {
@@ -691,6 +690,20 @@ namespace ST.SYMETRO.Classes
 			{
 			}
 			return result;
+		}
+
+		// No writer, file or comment shows the layout of versions 1 to 3: like an unknown version,
+		// they read no items.
+		private static void ParseTrackVersion1(BinaryReader reader, Track track)
+		{
+		}
+
+		private static void ParseTrackVersion2(BinaryReader reader, Track track)
+		{
+		}
+
+		private static void ParseTrackVersion3(BinaryReader reader, Track track)
+		{
 		}
 
 		/// <summary>

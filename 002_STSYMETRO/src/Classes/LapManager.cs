@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ST.Common.Logger;
-using ST.Common.Logger.Logging;
 using ST.SYMETRO.Forms;
-using ST.Common.Forms;
 
 namespace ST.SYMETRO.Classes
 {

@@ -390,7 +390,7 @@ namespace ST.SYMETRO.Classes
 					// A font is built only for the form factors listed, Q, VGA, WVGA and HVGA. Any
 					// other value leaves the field null and the getter returns null. The next call
 					// then tests again because the null check still passes.
-					if (Program.FormFactor == Program.DeviceFormFactor.Q)
+					if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 					{
 						buttonFontInternal = new Font("Tahoma", 8, FontStyle.Regular);
 					}
@@ -422,7 +422,7 @@ namespace ST.SYMETRO.Classes
 				{
 					// A Q device also checks screen proportion. A Square screen gets the smaller 7
 					// pt font, and any other proportion gets 8 pt.
-					if (Program.FormFactor == Program.DeviceFormFactor.Q)
+					if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 					{
 						if (Program.ScreenProportion == Program.DeviceScreenProportion.Square)
 						{
@@ -462,7 +462,7 @@ namespace ST.SYMETRO.Classes
 			{
 				if (windowBoldFontInternal == null)
 				{
-					if (Program.FormFactor == Program.DeviceFormFactor.Q)
+					if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 					{
 						if (Program.ScreenProportion == Program.DeviceScreenProportion.Square)
 						{
@@ -499,7 +499,7 @@ namespace ST.SYMETRO.Classes
 			{
 				if (messageBoxFontInternal == null)
 				{
-					if (Program.FormFactor == Program.DeviceFormFactor.Q)
+					if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 					{
 						if (Program.ScreenProportion == Program.DeviceScreenProportion.Square)
 						{
@@ -539,7 +539,7 @@ namespace ST.SYMETRO.Classes
 			{
 				if (mapTextFontInternal == null)
 				{
-					if (Program.FormFactor == Program.DeviceFormFactor.Q)
+					if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 					{
 						// Q is the only form factor that gets a regular-weight map font. VGA, WVGA
 						// and HVGA all get bold.
@@ -573,7 +573,7 @@ namespace ST.SYMETRO.Classes
 				{
 					// There is no HVGA branch, so on HVGA this getter returns null. Any caller
 					// that draws with BatteryFont has to cope with a null font there.
-					if (Program.FormFactor == Program.DeviceFormFactor.Q)
+					if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 					{
 						batteryFontInternal = new Font("Tahoma", 8, FontStyle.Bold);
 					}
@@ -599,7 +599,7 @@ namespace ST.SYMETRO.Classes
 			{
 				if (headerFontInternal == null)
 				{
-					if (Program.FormFactor == Program.DeviceFormFactor.Q)
+					if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 					{
 						headerFontInternal = new Font("Tahoma", 8, FontStyle.Bold);
 					}
@@ -629,7 +629,7 @@ namespace ST.SYMETRO.Classes
 			{
 				if (satelliteGraphFontInternal == null)
 				{
-					if (Program.FormFactor == Program.DeviceFormFactor.Q)
+					if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 					{
 						satelliteGraphFontInternal = new Font("Tahoma", 5, FontStyle.Bold);
 					}
@@ -659,7 +659,7 @@ namespace ST.SYMETRO.Classes
 			{
 				if (satelliteDataFontInternal == null)
 				{
-					if (Program.FormFactor == Program.DeviceFormFactor.Q)
+					if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 					{
 						if (Program.ScreenProportion == Program.DeviceScreenProportion.Square)
 						{
@@ -698,7 +698,7 @@ namespace ST.SYMETRO.Classes
 			{
 				if (displayValueFontInternal == null)
 				{
-					if (Program.FormFactor == Program.DeviceFormFactor.Q)
+					if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 					{
 						if (Program.ScreenProportion == Program.DeviceScreenProportion.Square)
 						{
@@ -739,7 +739,7 @@ namespace ST.SYMETRO.Classes
 			{
 				if (displayTitleFontInternal == null)
 				{
-					if (Program.FormFactor == Program.DeviceFormFactor.Q)
+					if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 					{
 						if (Program.ScreenProportion == Program.DeviceScreenProportion.Square)
 						{
@@ -777,7 +777,7 @@ namespace ST.SYMETRO.Classes
 				if (displayTitleFontInternal2 == null)
 				{
 					// As with BatteryFont, there is no HVGA branch, so HVGA gets null.
-					if (Program.FormFactor == Program.DeviceFormFactor.Q)
+					if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 					{
 						displayTitleFontInternal2 = new Font("Tahoma", 16, FontStyle.Bold);
 					}
@@ -808,7 +808,7 @@ namespace ST.SYMETRO.Classes
 					return messageBoxBoldFont;
 				}
 
-				if (Program.FormFactor == Program.DeviceFormFactor.Q)
+				if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 				{
 					if (Program.ScreenProportion == Program.DeviceScreenProportion.Square)
 					{

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ST.SYMETRO.Utils;
 using ST.SYMETRO.Forms;
 using Size=System.Drawing.Size;
 using System.Diagnostics;
@@ -226,10 +225,10 @@ namespace ST.SYMETRO.Classes
         {
             get
             {
-                // CodeBase is the executable's path, so the result is its directory with a
-                // trailing backslash, ready for file names to be appended.
-                string exePath = System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase;
-                return Path.GetDirectoryName(exePath) + @"\";
+                // CodeBase is the executable's file URI, so the result is its local directory with
+                // a trailing separator, ready for file names to be appended.
+                string exePath = new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath;
+                return Path.GetDirectoryName(exePath) + Path.DirectorySeparatorChar;
             }
         }
 

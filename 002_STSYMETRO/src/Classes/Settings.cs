@@ -72,7 +72,7 @@ namespace ST.SYMETRO.Classes
                     }
                     catch (Exception ex)
                     {
-                        Helper.LogException(Helper.DBG_ERROR, "Can't parse last known pos [" + cstrLastKnown + "]", ex);
+                        Helper.LogException(LogEntryType.Error, "Can't parse last known pos [" + cstrLastKnown + "]", ex);
                     }
                 }
             }
@@ -104,7 +104,7 @@ namespace ST.SYMETRO.Classes
                     }
                     catch (Exception ex)
                     {
-                        Helper.LogException(Helper.DBG_ERROR, "Can't parse anchor pos [" + cstrAnchor + "]", ex);
+                        Helper.LogException(LogEntryType.Error, "Can't parse anchor pos [" + cstrAnchor + "]", ex);
                     }
                 }
             }
@@ -120,13 +120,13 @@ namespace ST.SYMETRO.Classes
 
             // These setters create the folder at once, so Load may create the Maps, Logs and GPX
             // folders under the program folder as a side effect.
-            MapCacheDir = ReadString(regkey, MapCacheDirKey, Program.ProgramFolder + @"Maps\");
-            LogDir = ReadString(regkey, LogDirKey, Program.ProgramFolder + @"Logs\");
-            GpxLogDir = ReadString(regkey, GpxLogDirKey, Program.ProgramFolder + @"GPX\");
+            MapCacheDir = ReadString(regkey, MapCacheDirKey, Program.ProgramFolder + "Maps" + Path.DirectorySeparatorChar);
+            LogDir = ReadString(regkey, LogDirKey, Program.ProgramFolder + "Logs" + Path.DirectorySeparatorChar);
+            GpxLogDir = ReadString(regkey, GpxLogDirKey, Program.ProgramFolder + "GPX" + Path.DirectorySeparatorChar);
             // Pictures and language folders are always derived from the program folder and are
             // never read from or written to the registry.
-            PictDir = Program.ProgramFolder + @"Pics\";
-            LanguageDir = Program.ProgramFolder + @"Lang\";
+            PictDir = Program.ProgramFolder + "Pics" + Path.DirectorySeparatorChar;
+            LanguageDir = Program.ProgramFolder + "Lang" + Path.DirectorySeparatorChar;
         }
 
         public static void Save()

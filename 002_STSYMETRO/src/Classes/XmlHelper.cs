@@ -13,6 +13,16 @@ namespace ST.SYMETRO.Classes
     /// </summary>
     class XmlHelper
     {
+        // GPX element names, as GpxLogWriter writes them.
+        public const string TRK = "trk";
+        public const string TRKSEG = "trkseg";
+        public const string TRKPT = "trkpt";
+        public const string WPT = "wpt";
+        public const string NAME = "name";
+        public const string ELE = "ele";
+        public const string DESC = "desc";
+        public const string SPEED = "speed";
+
         /// <summary>
         /// Reads an string value from an attribute.
         /// </summary>

@@ -24,25 +24,25 @@ namespace ST.SYMETRO.Controls
         {
             bearingTextlabel = new AlignLabel();
             bearingTextlabel.VerticalTextAlign = VerticalContentAlignment.Center;
-            bearingTextlabel.HorizontalTextAlign = HorizontalContentAlignment.Center;
+            bearingTextlabel.HorizontalTextAlign = HorizontalContentAlignment.Middle;
             bearingTextlabel.Font = PaintResources.DisplayTitleFont;
             bearingTextlabel.Text = Strings.Bearing_Colon;
 
             bearingValuelabel = new AlignLabel();
             bearingValuelabel.VerticalTextAlign = VerticalContentAlignment.Center;
-            bearingValuelabel.HorizontalTextAlign = HorizontalContentAlignment.Center;
+            bearingValuelabel.HorizontalTextAlign = HorizontalContentAlignment.Middle;
             bearingValuelabel.Font = PaintResources.DisplayValueFont;
             bearingValuelabel.Text = "-.-";
 
             distanceTextlabel = new AlignLabel();
             distanceTextlabel.VerticalTextAlign = VerticalContentAlignment.Center;
-            distanceTextlabel.HorizontalTextAlign = HorizontalContentAlignment.Center;
+            distanceTextlabel.HorizontalTextAlign = HorizontalContentAlignment.Middle;
             distanceTextlabel.Font = PaintResources.DisplayTitleFont;
             distanceTextlabel.Text = Strings.Distance_Colon;
 
             distanceValuelabel = new AlignLabel();
             distanceValuelabel.VerticalTextAlign = VerticalContentAlignment.Center;
-            distanceValuelabel.HorizontalTextAlign = HorizontalContentAlignment.Center;
+            distanceValuelabel.HorizontalTextAlign = HorizontalContentAlignment.Middle;
             distanceValuelabel.Font = PaintResources.DisplayValueFont;
             distanceValuelabel.Text = "-.-";
 

@@ -265,8 +265,49 @@ namespace ST.SYMETRO.Controls
   /// Button panel that, while Locked, ignores every touch except on the button at index 3, so the
   /// lock can still be released.
   /// </summary>
-  public class DashViewButtonsPanel : Common.Controls.ButtonsPanel
+  public class DashViewButtonBar : Common.Controls.ButtonBar
   {
+    /// <summary>
+    /// Five buttons in this order: 0 rec (its checked image is stop), 1 waypoint, 2 photo,
+    /// 3 lock, 4 light.
+    /// </summary>
+    public DashViewButtonBar()
+    {
+      Image[] images = { Properties.Resources.Rec_Normal, Properties.Resources.Waypoint_Normal, Properties.Resources.Photo_Normal,
+        Properties.Resources.Lock_Normal, Properties.Resources.Light_Normal };
+      foreach (Image image in images)
+      {
+        Common.Controls.ButtonBarButton button = new Common.Controls.ButtonBarButton();
+        button.NormalImage = image;
+        button.HighlightedImage = Properties.Resources.DashButton_Highlighted;
+        Buttons.Add(button);
+      }
+      Buttons[0].CheckedImage = Properties.Resources.Stop_Normal;
+      BackColor = Classes.PaintResources.BackColor;
+    }
+
+    public void ShowRecButton()
+    {
+      SetCheck(0, false);
+    }
+
+    public void ShowStopButton()
+    {
+      SetCheck(0, true);
+    }
+
+    /// <summary>
+    /// Five equal cells with a square button centred in each, as high as the bar less a margin.
+    /// </summary>
+    protected override void OnResize(EventArgs e)
+    {
+      base.OnResize(e);
+      int partWidth = ClientSize.Width / Buttons.Count;
+      int size = Math.Max(0, Math.Min(partWidth, ClientSize.Height) - 8);
+      for (int i = 0; i < Buttons.Count; i++)
+        Buttons[i].Rectangle = new Rectangle(i * partWidth + (partWidth - size) / 2, (ClientSize.Height - size) / 2, size, size);
+    }
+
     public bool Locked
     {
       get;

@@ -44,10 +44,10 @@ namespace ST.SYMETRO.Controls
 
         public DataManager DataManager { get; set; }
 
-        private int LeftMargin => Program.FormFactor == FormFactor.Normal ? 25 : 50;
-        private int RightMargin => Program.FormFactor == FormFactor.Normal ? 35 : 70;
-        private int TopMargin => Program.FormFactor == FormFactor.Normal ? 5 : 10;
-        private int BottomMargin => Program.FormFactor == FormFactor.Normal ? 50 : 100;
+        private int LeftMargin => Program.FormFactor == Program.DeviceFormFactor.QVGA ? 25 : 50;
+        private int RightMargin => Program.FormFactor == Program.DeviceFormFactor.QVGA ? 35 : 70;
+        private int TopMargin => Program.FormFactor == Program.DeviceFormFactor.QVGA ? 5 : 10;
+        private int BottomMargin => Program.FormFactor == Program.DeviceFormFactor.QVGA ? 50 : 100;
 
         public void Shown()
         {
@@ -57,7 +57,7 @@ namespace ST.SYMETRO.Controls
 
         /// <summary>
         /// Converts track samples into pixel lines in viewRect. viewRect must already be set by
-        /// OnPaint, otherwise every point maps into an empty rectangle. DataManager must be
+        /// OnResize, otherwise every point maps into an empty rectangle. DataManager must be
         /// assigned before this is called.
         /// </summary>
         private void Calculate()
@@ -391,7 +391,7 @@ namespace ST.SYMETRO.Controls
                 // upward from just above the marker. The width and height are both derived from
                 // the text width.
                 RectangleF namePos = new RectangleF(point.X - textSize.Height / 2, point.Y - 10, textSize.Width + 10, -(textSize.Width + 10));
-                graphics.DrawString(point.Name, waypointFont, PaintResources.RedBrush, namePos);
+                DrawRotatedString(graphics, point.Name, PaintResources.RedBrush, namePos);
             }
         }
 
@@ -406,7 +406,7 @@ namespace ST.SYMETRO.Controls
                 graphics.FillEllipse(PaintResources.BlueBrush, point.X - 3, point.Y - 3, 6, 6);
                 SizeF textSize = graphics.MeasureString(point.Name, waypointFont);
                 RectangleF namePos = new RectangleF(point.X - textSize.Height / 2, point.Y - 10, textSize.Width + 10, -(textSize.Width + 10));
-                graphics.DrawString(point.Name, waypointFont, PaintResources.BlueBrush, namePos);
+                DrawRotatedString(graphics, point.Name, PaintResources.BlueBrush, namePos);
             }
         }
 
@@ -519,7 +519,20 @@ namespace ST.SYMETRO.Controls
             logFont.ClipPrecision = LogFontClipPrecision.Default;
             logFont.Quality = LogFontQuality.ClearType;
             logFont.PitchAndFamily = LogFontPitchAndFamily.Default;
-            waypointFont = Font.FromLogFont(logFont);
+            // The rotation is applied when drawing (DrawRotatedString), so the font only takes
+            // the face and the character height.
+            waypointFont = new Font(logFont.FaceName, -logFont.Height, GraphicsUnit.Pixel);
+        }
+
+        /// <summary>
+        /// Draws the text rotated by 90 degrees, running upwards from the corner rect starts at.
+        /// </summary>
+        private void DrawRotatedString(Graphics graphics, string text, Brush brush, RectangleF rect)
+        {
+            graphics.TranslateTransform(rect.X, rect.Y);
+            graphics.RotateTransform(-90);
+            graphics.DrawString(text, waypointFont, brush, 0, 0);
+            graphics.ResetTransform();
         }
 
         private double ConvertAltitudeToCurrentUnits(double value)
@@ -547,10 +560,15 @@ namespace ST.SYMETRO.Controls
         protected override void OnResize(System.EventArgs e)
         {
             base.OnResize(e);
-            FormFactor formFactor = Program.FormFactor;
+            Program.DeviceFormFactor formFactor = Program.FormFactor;
             // Resizes the off-screen buffer to match the client area, so OnPaint draws into a
             // bitmap of the right size.
             doubleBufferHelper.ProcessResize(ClientSize.Width, ClientSize.Height);
+            // The plotting area follows the size, so Shown() can compute before the first paint.
+            viewRect.X = LeftMargin;
+            viewRect.Width = Width - RightMargin - LeftMargin;
+            viewRect.Y = TopMargin;
+            viewRect.Height = Height - BottomMargin - TopMargin;
         }
 
         /// <summary>
@@ -567,15 +585,6 @@ namespace ST.SYMETRO.Controls
             if (waypointFont == null)
             {
                 CreateWaypointFont(doubleBufferHelper.Graphics);
-            }
-            // viewRect is set only on the first paint, so a later resize does not update the
-            // plotting area.
-            if (viewRect.IsEmpty)
-            {
-                viewRect.X = LeftMargin;
-                viewRect.Width = Width - RightMargin - LeftMargin;
-                viewRect.Y = TopMargin;
-                viewRect.Height = Height - BottomMargin - TopMargin;
             }
 
             DrawAxles(doubleBufferHelper.Graphics);

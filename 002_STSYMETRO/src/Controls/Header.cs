@@ -219,7 +219,7 @@ namespace ST.SYMETRO.Controls
                 
                 int barHeight;
 
-                foreach (var satellite in satelliteSS) {
+                foreach (int? satellite in satelliteSS) {
                     barHeight = 0;
 
                     // Bar heights are scaled against the strongest satellite. For example, with a

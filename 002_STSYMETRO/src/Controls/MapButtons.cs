@@ -176,7 +176,7 @@ namespace ST.SYMETRO.Controls
     /// </summary>
     public void ProcessResize(Size clientSize)
     {
-      if (ST.SYMETRO.Classes.Program.FormFactor == FormFactor.PDA)
+      if (ST.SYMETRO.Classes.Program.FormFactor == Program.DeviceFormFactor.QVGA)
       {
         zoomInRect = new Rectangle(5, 5, 25, 25);      
         zoomOutRect = new Rectangle(clientSize.Width - 5 - 25, 5, 25, 25);       

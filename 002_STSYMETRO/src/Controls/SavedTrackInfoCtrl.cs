@@ -167,7 +167,7 @@ namespace ST.SYMETRO.Controls
         descrLabel3.Visible = false;
         descrLabel4.Visible = false;
         descrLabel5.Visible = false;
-        if (Classes.Program.FormFactor == Classes.Program.FormFactorType.VGA)
+        if (Classes.Program.FormFactor == Classes.Program.DeviceFormFactor.QVGA)
         {
           int lineHeight = (ClientSize.Height - 25) / 5;
 
@@ -196,7 +196,7 @@ namespace ST.SYMETRO.Controls
         descrLabel3.Visible = true;
         descrLabel4.Visible = true;
         descrLabel5.Visible = true;
-        if (Classes.Program.FormFactor == Classes.Program.FormFactorType.VGA)
+        if (Classes.Program.FormFactor == Classes.Program.DeviceFormFactor.QVGA)
         {
           spinLapLabel.Size = new System.Drawing.Size(ClientSize.Width, 25);
           spinLapLabel.Location = new System.Drawing.Point(0, 0);

@@ -7,12 +7,10 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using GpsDataProviderLib;
 using ST.Common.Helpers;
-using ST.Common.Logger;
 using ST.SYMETRO.Classes;
 using ST.SYMETRO.Properties;
 using System.IO;
 using ST.SYMETRO.Forms;
-using ST.Common.Forms;
 
 namespace ST.SYMETRO.Controls
 {
@@ -91,7 +89,7 @@ namespace ST.SYMETRO.Controls
 
             // Landscape halves the footer and margins. DrawFooter and InitVisibleItems also halve
             // the button and checkbox sizes, so these values must change together.
-            if (Program.FormFactor == FormFactor.Landscape)
+            if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
             {
                 footerHeight = 35;
                 leftCheckboxMargin = 5;
@@ -567,7 +565,7 @@ namespace ST.SYMETRO.Controls
             // moment; a later resize does not move them.
             if (leftButtonRect == Rectangle.Empty)
             {
-                if (Program.FormFactor == FormFactor.Landscape)
+                if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
                 {
                     leftButtonRect = new Rectangle(leftFooterMargin, ClientRectangle.Bottom - footerHeight + (footerHeight - backNormalImage.Height / 2) / 2, backNormalImage.Width / 2, backNormalImage.Height / 2);
                     rightButtonRect = new Rectangle(ClientRectangle.Right - rightFooterMargin - nextNormalImage.Width / 2, ClientRectangle.Bottom - footerHeight + (footerHeight - nextNormalImage.Height / 2) / 2, nextNormalImage.Width / 2, nextNormalImage.Height / 2);
@@ -711,7 +709,7 @@ namespace ST.SYMETRO.Controls
                 item.Item = items[i];
                 item.ItemRect = new Rectangle(0, currentIndex * itemHeight, ClientSize.Width, itemHeight);
 
-                if (Program.FormFactor == FormFactor.Landscape)
+                if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
                 {
                     // The checkbox is square (20 px in landscape, 40 px otherwise) and centered
                     // vertically in its row.

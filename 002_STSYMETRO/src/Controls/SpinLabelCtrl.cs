@@ -231,7 +231,7 @@ namespace ST.SYMETRO.Controls
                     // Normal form factor uses 25x25 buttons and other form factors use 50x50, both
                     // centred vertically. For example, a height of 40 puts a 25-pixel button at y
                     // = 7.
-                    if (Program.FormFactor == FormFactor.Normal)
+                    if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
             {
                 this.leftButtonRect = new Rectangle(0, (height-25) / 2, 25, 25);
                 this.rightButtonRect = new Rectangle(width - 25, (height-25) / 2, 25, 25);

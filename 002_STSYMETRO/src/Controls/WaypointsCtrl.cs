@@ -61,7 +61,7 @@ namespace ST.SYMETRO.Controls
 				{
 					AskMessageBoxForm form = new AskMessageBoxForm(Program.MainForm, Strings.Delete_This_Waypoint_Question_Mark, Strings.Yes, Strings.No);
 					form.ShowDialog();
-					if (form.DialogResult == DialogResult.OK)
+					if (form.DialogResult == AskMessageBoxForm.AskDialogResult.LeftButton)
 					{
 						Waypoint wpt = e.Item.Tag as Waypoint;
 						if (wpt != null)
@@ -114,7 +114,7 @@ namespace ST.SYMETRO.Controls
 
 			// The square 640x640 layout uses half the margins and label height of the other
 			// layout; the list height subtracts its top offset and bottom margin.
-			if (Program.FormFactor == ST.SYMETRO.Classes.FormFactor.Square640x640)
+			if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 			{
 				label.Location = new System.Drawing.Point(5, 5);
 				label.Size = new System.Drawing.Size(ClientSize.Width - 10, 20);

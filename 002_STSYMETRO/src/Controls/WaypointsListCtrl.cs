@@ -68,7 +68,7 @@ namespace ST.SYMETRO.Controls {
             this.itemTextFont = PaintResources.WindowFont;
             this.attr.SetColorKey(PaintResources.KeyColor, PaintResources.KeyColor);
 
-            if (Program.FormFactor == FormFactor.QVGA) {
+            if (Program.FormFactor == Program.DeviceFormFactor.QVGA) {
                 this.footerHeight = 35;
                 this.leftTextMargin = 2;
                 this.rightTextMargin = 2;
@@ -284,7 +284,7 @@ namespace ST.SYMETRO.Controls {
             // that moment. Later resizes do not move them. Empty works as the "not yet laid out"
             // marker.
             if (this.leftButtonRect == Rectangle.Empty) {
-                if (Program.FormFactor == FormFactor.QVGA) {
+                if (Program.FormFactor == Program.DeviceFormFactor.QVGA) {
                     // On QVGA the button bitmaps are drawn at half their size. Each one is centred
                     // vertically in the footer band at the bottom of the client area.
                     this.leftButtonRect = new Rectangle(leftFooterMargin, this.ClientRectangle.Bottom - footerHeight + (footerHeight - backNormalImage.Height / 2) / 2, backNormalImage.Width/2, backNormalImage.Height/2);

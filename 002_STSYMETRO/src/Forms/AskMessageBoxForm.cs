@@ -80,8 +80,8 @@ namespace ST.SYMETRO.Forms
                 rightButton.Height = 60;
             }
                         
-            label.VerticalTextAlign = ST.Common.VerticalContentAlignment.Middle;
-            label.HorizontalTextAlign = ST.Common.HorizontalContentAlignment.Center;
+            label.VerticalTextAlign = ST.Common.VerticalContentAlignment.Center;
+            label.HorizontalTextAlign = ST.Common.HorizontalContentAlignment.Middle;
             label.ForeColor = Color.Black;
             label.BackColor = Color.White;
             label.Font = PaintResources.MessageBoxFont;

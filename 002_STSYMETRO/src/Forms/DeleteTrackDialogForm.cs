@@ -75,7 +75,7 @@ namespace ST.SYMETRO.Forms
             }
 
             label.VerticalTextAlign = Common.VerticalContentAlignment.Center;
-            label.HorizontalTextAlign = Common.HorizontalContentAlignment.Center;
+            label.HorizontalTextAlign = Common.HorizontalContentAlignment.Middle;
 
             label.ForeColor = Color.Black;
             label.BackColor = Color.White;

@@ -96,8 +96,8 @@ namespace ST.SYMETRO.Forms
             }
 
             // Configure label
-            label.VerticalTextAlign = VerticalContentAlignment.Middle;
-            label.HorizontalTextAlign = HorizontalContentAlignment.Center;
+            label.VerticalTextAlign = VerticalContentAlignment.Center;
+            label.HorizontalTextAlign = HorizontalContentAlignment.Middle;
             label.ForeColor = Color.Black;
             label.BackColor = Color.White;
             label.Font = PaintResources.MessageBoxFont;
@@ -217,10 +217,10 @@ namespace ST.SYMETRO.Forms
         #endregion
 
         #region Child Controls
-        private Common.Controls.ImageButton minimizeButton;
-        private Common.Controls.ImageButton exitButton;
-        private Common.Controls.ImageButton cancelButton;
-        private Common.Controls.AlignLabel label;
+        protected Common.Controls.ImageButton minimizeButton;
+        protected Common.Controls.ImageButton exitButton;
+        protected Common.Controls.ImageButton cancelButton;
+        protected Common.Controls.AlignLabel label;
         #endregion
     }
 }

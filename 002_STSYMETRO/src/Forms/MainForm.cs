@@ -48,6 +48,10 @@ namespace ST.SYMETRO.Forms
 			
 			this.ControlBox = false;
 			this.Text = Program.ProgramTitle;
+			// Full screen, as the device shows it.
+			this.FormBorderStyle = FormBorderStyle.None;
+			this.StartPosition = FormStartPosition.Manual;
+			this.Bounds = new System.Drawing.Rectangle(System.Drawing.Point.Empty, Program.ScreenResolution);
 			
 			this.BackColor = ST.SYMETRO.Classes.PaintResources.FormBackColor;
 			
@@ -332,7 +336,7 @@ namespace ST.SYMETRO.Forms
 			}
 			catch (Exception ex)
 			{
-				Helper.LogException(Helper.Priority.NORMAL, "Exception during taking a picture", ex);
+				Helper.LogException(LogEntryType.Error, "Exception during taking a picture", ex);
 			}
 		}
 		

@@ -176,7 +176,7 @@ namespace ST.SYMETRO.Forms
 			lbTop.BackColor = PaintResources.BackColor;
 			lbTop.ForeColor = Color.White;
 			lbTop.Text = Classes.Strings.Satellite_Info;
-			lbTop.HorizontalTextAlign = HorizontalContentAlignment.Center;
+			lbTop.HorizontalTextAlign = HorizontalContentAlignment.Middle;
 			lbTop.VerticalTextAlign = VerticalContentAlignment.Center;
 			lbTop.Font = PaintResources.MessageBoxBoldFont;
 			// Every passive area gets the same hide handler, because a tap on a child control does
@@ -716,7 +716,7 @@ namespace ST.SYMETRO.Forms
 			// Установить месторасположение
 			Location = new Point(0, parentForm.Top);
 			// Выбрать разрешение экрана по форм-фактору
-			if (Program.FormFactor == ST.SYMETRO.Classes.Program.DeviceScreenSize.QVGA)
+			if (Program.FormFactor == ST.SYMETRO.Classes.Program.DeviceFormFactor.QVGA)
 			{
 				// Если экран квадратный
 				if (Program.ScreenProportion == ST.SYMETRO.Classes.Program.DeviceScreenProportion.Square)
@@ -746,11 +746,11 @@ namespace ST.SYMETRO.Forms
 			// Высота ярлыков
 			int height = 30;
 			// Высота ярлыков для QVGA-устройств
-			if (Program.FormFactor == ST.SYMETRO.Classes.Program.DeviceScreenSize.QVGA)
+			if (Program.FormFactor == ST.SYMETRO.Classes.Program.DeviceFormFactor.QVGA)
 				height = 14;
 
 			// Если экран QVGA
-			if (Program.FormFactor == ST.SYMETRO.Classes.Program.DeviceScreenSize.QVGA)
+			if (Program.FormFactor == ST.SYMETRO.Classes.Program.DeviceFormFactor.QVGA)
 			{
 				// Ярлык "Информация о спутниках"
 				lbTop.Location = new Point(0, 0);
@@ -780,7 +780,7 @@ namespace ST.SYMETRO.Forms
 			rightPanel.Size = new Size(ClientSize.Width - rightPanel.Left, height2);
 
 			// Если экран QVGA
-			if (Program.FormFactor == ST.SYMETRO.Classes.Program.DeviceScreenSize.QVGA)
+			if (Program.FormFactor == ST.SYMETRO.Classes.Program.DeviceFormFactor.QVGA)
 			{
 				// Панель в центре
 				centerPanel.Location = new Point(0, rightPanel.Bottom + 1);
@@ -828,7 +828,7 @@ namespace ST.SYMETRO.Forms
 
 			// Данные GPS-fix в центральной панели справа
 			int left;
-			if (Program.FormFactor == ST.SYMETRO.Classes.Program.DeviceScreenSize.QVGA)
+			if (Program.FormFactor == ST.SYMETRO.Classes.Program.DeviceFormFactor.QVGA)
 				left = ClientSize.Width / 2 - 20;
 			else
 				left = ClientSize.Width / 2 - 30;
@@ -842,7 +842,7 @@ namespace ST.SYMETRO.Forms
 			lbGpsFixQuality.Size = new Size(width, height);
 
 			// Если экран QVGA
-			if (Program.FormFactor == ST.SYMETRO.Classes.Program.DeviceScreenSize.QVGA)
+			if (Program.FormFactor == ST.SYMETRO.Classes.Program.DeviceFormFactor.QVGA)
 			{
 				// With the minimum QVGA width of 240, this centers two 70-wide buttons with a 5
 				// gap: (240 - 145) / 2 = 47, so the buttons sit at 47 and 122. If the client width

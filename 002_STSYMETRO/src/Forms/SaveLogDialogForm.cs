@@ -53,7 +53,7 @@ namespace ST.SYMETRO.Forms
 			discardButton.Click += new EventHandler(discardButton_Click);
 			
 			// The Mobile form factor uses buttons half the size of the 140x60 images.
-			if(Program.FormFactor == Program.DeviceFormFactor.Mobile)
+			if(Program.FormFactor == Program.DeviceFormFactor.QVGA)
 				{
 				saveButton.Width = 70;
 				saveButton.Height = 30;
@@ -68,8 +68,8 @@ namespace ST.SYMETRO.Forms
 				discardButton.Height = 60;
 			}
 			
-			label.VerticalTextAlign = VerticalContentAlignment.Middle;
-			label.HorizontalTextAlign = HorizontalContentAlignment.Center;
+			label.VerticalTextAlign = VerticalContentAlignment.Center;
+			label.HorizontalTextAlign = HorizontalContentAlignment.Middle;
 			label.ForeColor = Color.Black;
 			label.BackColor = Color.White;
 			label.Font = PaintResources.MessageBoxFont;
@@ -95,7 +95,7 @@ namespace ST.SYMETRO.Forms
 		{
 			base.OnLoad(e);
 
-			if(Program.FormFactor == Program.DeviceFormFactor.Mobile)
+			if(Program.FormFactor == Program.DeviceFormFactor.QVGA)
             {
                 // Leaves a 5-pixel margin; on a 240-wide screen the width is 235 and a non-square
                 // screen gets height 117.
@@ -112,7 +112,7 @@ namespace ST.SYMETRO.Forms
 			Location = new Point((Program.ScreenResolution.Width - Size.Width) / 2,
 			                     (Program.ScreenResolution.Height - Size.Height) / 2);
 
-            if (Program.FormFactor == Program.DeviceFormFactor.Mobile)
+            if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
                 label.Location = new Point(5, 30);
             else if (Program.FormFactor == Program.DeviceFormFactor.VGA)
 				label.Location = new Point(5, 70);
@@ -121,7 +121,7 @@ namespace ST.SYMETRO.Forms
 			
 			// Leaves 5 pixels on the left and 15 on the right inside the dialog width.
 			label.Size = new Size(Size.Width - 20, 40);
-			if(Program.FormFactor == Program.DeviceFormFactor.Mobile)
+			if(Program.FormFactor == Program.DeviceFormFactor.QVGA)
 			{
 				// Centres both buttons and the gap between them: a 235-wide dialog with two
 				// 70-wide buttons and an 8-pixel gap gives dx = 43.

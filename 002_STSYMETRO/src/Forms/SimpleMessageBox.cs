@@ -61,7 +61,7 @@ namespace ST.SYMETRO.Forms
 
 			// Only Q, VGA and WVGA set a button size. On any other form factor the button keeps
 			// its default size, and OnLoad positions it from whatever size that is.
-			if (Program.FormFactor == Program.DeviceFormFactor.Q)
+			if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 			{
 				btn.Width = 70;
 				btn.Height = 30;
@@ -135,7 +135,7 @@ namespace ST.SYMETRO.Forms
 				});
 			}
 
-			if (Program.FormFactor == Program.DeviceFormFactor.Q)
+			if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 			{
 				// Q leaves a 5-pixel margin, and other form factors leave 10. On a 240-wide
 				// screen, for example, the box is 235 wide.
@@ -185,7 +185,7 @@ namespace ST.SYMETRO.Forms
 			// Size.
 			Location = new Point((Program.ScreenResolution.Width - this.Size.Width) / 2, (Program.ScreenResolution.Height - this.Size.Height) / 2);
 
-			if (Program.FormFactor == Program.DeviceFormFactor.Q)
+			if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 			{
 				// The label is placed below the header that the base class draws, which is
 				// headerHeight tall. On form factors other than Q, VGA and WVGA the label keeps
@@ -201,7 +201,7 @@ namespace ST.SYMETRO.Forms
 				label.Location = new Point(5, this.headerHeight + 30);
 			}
 
-			if (Program.FormFactor == Program.DeviceFormFactor.Q)
+			if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 			{
 				// The button is centred horizontally and sits 10 pixels above the bottom edge on
 				// Q, or 20 pixels elsewhere. For example, a 235x120 Q box puts a 70x30 button at
@@ -213,7 +213,7 @@ namespace ST.SYMETRO.Forms
 				btn.Location = new Point((this.Size.Width - btn.Width) / 2, this.Size.Height - btn.Height - 20);
 			}
 
-			if (Program.FormFactor == Program.DeviceFormFactor.Q)
+			if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 			{
 				// The label height depends on btn.Top, so the button must be positioned first. The
 				// label fills the space between the header and the button, leaving a 4-pixel gap

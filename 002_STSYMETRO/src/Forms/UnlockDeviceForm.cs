@@ -66,7 +66,7 @@ namespace ST.SYMETRO.Forms
                 cancelButton.Height = 60;
             }
 
-            label.VerticalTextAlign = Common.VerticalContentAlignment.Middle;
+            label.VerticalTextAlign = Common.VerticalContentAlignment.Center;
             label.HorizontalTextAlign = Common.HorizontalContentAlignment.Middle;
             label.ForeColor = Color.Black;
             label.BackColor = Color.White;

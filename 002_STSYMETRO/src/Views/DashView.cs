@@ -121,7 +121,7 @@ namespace ST.SYMETRO.Views
           {
             // The PocketPC form factor has the narrowest labels, so it gets four decimals instead
             // of five.
-            if (Program.FormFactor == Program.DeviceFormFactor.PocketPC)
+            if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
               latLabel.Text = string.Format(CultureInfo.InvariantCulture, "{0}: {1} {2:F4}°", Strings.Lat, latPrefix,
                                             Math.Abs(value.Value));
             else
@@ -162,7 +162,7 @@ namespace ST.SYMETRO.Views
           string lonPrefix = (value.Value >= 0) ? "E" : "W";
           if (!Settings.UseDms)
           {
-            if (Program.FormFactor == Program.DeviceFormFactor.PocketPC)
+            if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
               lonLabel.Text = string.Format(CultureInfo.InvariantCulture, "{0}: {1} {2:F4}°", Strings.Lon, lonPrefix,
                                             Math.Abs(value.Value));
             else
@@ -602,7 +602,7 @@ namespace ST.SYMETRO.Views
       normalFont2 = PaintResources.DisplayTitleFont2;
       displayFont = PaintResources.DisplayValueFont;
 
-      if (Program.FormFactor == Program.DeviceFormFactor.PocketPC)
+      if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
       {
         if (Program.ScreenProportion == Program.DeviceScreenProportion.Square)
         {
@@ -642,7 +642,7 @@ namespace ST.SYMETRO.Views
       headingLabel.BackColor = PaintResources.SchemedBackColor;
       headingLabel.ForeColor = PaintResources.SchemedTextColor;
       headingLabel.Font = normalFont;
-      headingLabel.HorizontalTextAlign = HorizontalContentAlignment.Center;
+      headingLabel.HorizontalTextAlign = HorizontalContentAlignment.Middle;
       headingLabel.Text = "-";
 
       // Altitude
@@ -777,7 +777,7 @@ namespace ST.SYMETRO.Views
     protected override void OnResize(EventArgs e)
     {
       int y = 0;
-      if (Program.FormFactor == Program.DeviceFormFactor.PocketPC)
+      if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
       {
         if (Program.ScreenProportion == Program.DeviceScreenProportion.Square)
         {
@@ -846,7 +846,7 @@ namespace ST.SYMETRO.Views
       // The subtracted 40 or 80 matches the button bar height set below, and 5 leaves room for the
       // 1-pixel gaps between stacked controls. The label and header heights must already be set
       // above, because this reads them.
-      if (Program.FormFactor == Program.DeviceFormFactor.PocketPC)
+      if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
         y = ClientSize.Height - 40 - 5 - latLabel.Height - header.Height;
       else if (Program.FormFactor == Program.DeviceFormFactor.VGA)
         y = ClientSize.Height - 80 - 5 - latLabel.Height - header.Height;
@@ -870,7 +870,7 @@ namespace ST.SYMETRO.Views
 
       // Placed directly under altitude, so it depends on the panel heights computed above.
       buttonBar.Location = new Point(0, altitude.Bottom + 1);
-      if (Program.FormFactor == Program.DeviceFormFactor.PocketPC)
+      if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
         buttonBar.Size = new Size(ClientSize.Width, 40);
       else
         buttonBar.Size = new Size(ClientSize.Width, 80);

@@ -131,7 +131,7 @@ namespace ST.SYMETRO.Views {
             // Margins and the fixed height of the info panel are halved on the MediumWVGA form
             // factor. The list takes the remaining height: 110 or 220 pixels less than the client
             // height.
-            if (Program.FormFactor == Program.FormFactors.MediumWVGA) {
+            if (Program.FormFactor == Program.DeviceFormFactor.QVGA) {
                 this.savedTracksCtrl.Location = new System.Drawing.Point(5, 5);
                 this.savedTracksCtrl.Size = new System.Drawing.Size(
                     this.ClientSize.Width - 10,

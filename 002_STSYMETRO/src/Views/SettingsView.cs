@@ -5,7 +5,6 @@ using ST.Common.Controls;
 using ST.SYMETRO.Properties;
 using ST.SYMETRO.Forms.Forms;
 using ST.SYMETRO.Views.SettingsViewTabs;
-using ST.Common.Forms;
 
 namespace ST.SYMETRO.Views
 {
@@ -32,7 +31,7 @@ namespace ST.SYMETRO.Views
             tabCtrl.Font = PaintResources.MessageBoxFont;
             // Only smartphones get a custom tab height and left padding. Square screens get 70
             // rather than 60 padding, and other form factors keep the TabCtrl defaults.
-            if (Program.FormFactor == Program.AppFormFactor.Smartphone)
+            if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
             {
                 if (Program.ScreenProportion == Program.DeviceScreenProportion.Square)
                 {

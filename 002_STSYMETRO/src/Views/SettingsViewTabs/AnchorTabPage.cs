@@ -4,6 +4,7 @@ using System.Drawing;
 
 namespace ST.SYMETRO.Views.SettingsViewTabs
 {
+    using ST.Common;
     using ST.Common.Controls;
     using ST.Common.Map;
     using ST.SYMETRO.Classes;
@@ -40,7 +41,7 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
             anchorDistanceLabel.Font = PaintResources.MessageBoxFont;
             anchorDistanceLabel.Border = true;
             anchorDistanceLabel.HorizontalTextAlign = HorizontalContentAlignment.Right;
-            anchorDistanceLabel.VerticalTextAlign = VerticalContentAlignment.Middle;
+            anchorDistanceLabel.VerticalTextAlign = VerticalContentAlignment.Center;
             anchorDistanceLabel.BackColor = Color.White;
             anchorDistanceLabel.ForeColor = Color.Black;
 
@@ -80,7 +81,7 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
         {
             TextInputForm textInputForm = new TextInputForm();
 
-            if (Settings.Units == Units.Kilmeters)
+            if (Settings.Units == Program.Units.Metric)
             {
                 textInputForm.LabelText = Strings.Distance_In_Km_Colon;
                 // The current value is offered with three decimals so the user edits from what is
@@ -104,7 +105,7 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
                 // dropped without a message and the old value stays.
                 if (converted && distance >= 0 && distance <= 1000)
                 {
-                    if (Settings.Units == Units.Kilmeters)
+                    if (Settings.Units == Program.Units.Metric)
                     {
                         Settings.AnchorDistance = distance;
                         anchorDistanceLabel.Text = string.Format("{0:F3} {1}", Settings.AnchorDistance, Strings.Km);
@@ -140,7 +141,7 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
         /// </summary>
         public override void Shown()
         {
-            if (Settings.Units == Units.Kilmeters)
+            if (Settings.Units == Program.Units.Metric)
             {
                 anchorDistanceLabel.Text = string.Format("{0:F3} {1}", Settings.AnchorDistance, Strings.Km);
             }
@@ -167,7 +168,7 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
         {
             base.OnResize(e);
 
-            if (Program.FormFactor == FormFactor.PocketPC)
+            if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
             {
                 anchorLabel.Location = new Point(2, 5);
                 anchorLabel.Size = new Size(ClientSize.Width - 5, 20);

@@ -6,7 +6,6 @@ using ST.Common.Controls;
 using System.IO;
 using ST.SYMETRO.Classes;
 using ST.SYMETRO.Forms.Forms;
-using ST.Common.Forms;
 
 namespace ST.SYMETRO.Views.SettingsViewTabs
 {
@@ -117,7 +116,7 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
         {
             base.OnResize(e);
 
-            if (Program.FormFactor == Program.AppFormFactor.Smartphone)
+            if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
             {
                 gpxWriteSpeedCheckbox.Size = new Size(ClientSize.Width - 10, 20);                
                 gpxWriteSpeedCheckbox.Location = new Point(5, 5);

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.IO;
 using Microsoft.WindowsCE.Forms;
 using System.Drawing;
-using ST.SYMETRO.Utils;
 using ST.SYMETRO.Forms.Forms;
 
 

@@ -571,7 +571,7 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
         /// </summary>
         protected override void OnResize(EventArgs e)
         {
-            if (Program.FormFactor == Program.DeviceFormFactor.ThreeInch)
+            if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
             {
                 if (Program.ScreenProportion == Program.DeviceScreenProportion.Square)
                 {

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using ST.Common.Controls;
 using ST.SYMETRO.Classes;
-using ST.Common.Forms;
 
 namespace ST.SYMETRO.Views.SettingsViewTabs
 {
@@ -111,7 +110,7 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
         protected override void OnResize(EventArgs e)
         {
             base.OnResize(e);
-            if (Program.FormFactor == Program.AppFormFactor.Smartphone)
+            if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
             {
                 langLabel.Size = new Size(ClientSize.Width - 10, 20);
                 langLabel.Location = new Point(5, 10);

@@ -1087,7 +1087,7 @@ namespace ST.SYMETRO.Controls
                 // Bottom left point
                 // x, 80px from the left (40px on QVGA)
                 int x1 = 80;
-                if (Program.FormFactor == Classes.FormFactor.QVGA)
+                if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
                 {
                     x1 = 40;
                 }
@@ -1100,7 +1100,7 @@ namespace ST.SYMETRO.Controls
                 // x3 - left limit
                 int x3 = 110;
 
-                if (Program.FormFactor == Classes.FormFactor.QVGA)
+                if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
                 {
                     x2 = 160;
                     x3 = 55;
@@ -1122,7 +1122,7 @@ namespace ST.SYMETRO.Controls
                     double dist = (double)curr;
                     // Calculate second point of scaled line
                     GpsCoordinate end = GpsCalc.CalcCoordinateFromStartPoint(start,
-                        Settings.Units == MeasurementUnits.Metric ? dist : ConvertUnits.Miles2Km(dist), 90);
+                        Settings.Units == Program.Units.Metric ? dist : ConvertUnits.Miles2Km(dist), 90);
 
                     // x - coordinate of the point
                     int x = (int)MathHelper.CalculateLinearProportion(topLeft.Longitude,
@@ -1158,7 +1158,7 @@ namespace ST.SYMETRO.Controls
 
                         // Draw text above scale
                         string strScale = string.Empty;
-                        if (Settings.Units == MeasurementUnits.Metric)
+                        if (Settings.Units == Program.Units.Metric)
                         {
                             if (dist >= 1)
                                 strScale = string.Format("{0}km", dist);
