@@ -1,7 +1,4 @@
-using System;
 using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
 using ST.SYMETRO.Classes;
 using ST.SYMETRO.Controls;
 using Xunit;
@@ -19,21 +16,14 @@ namespace STSYMETRO.Tests
             System.Drawing.Size clientSize = System.Drawing.Size.Empty;
             bool dashVisible = false;
             int bottomButtons = 0;
-            EventHandler idle = null;
-            idle = delegate
+            Helpers.RunProgram(form =>
             {
-                if (Program.MainForm == null || !Program.MainForm.Visible)
-                    return;
-                Application.Idle -= idle;
-                clientSize = Program.MainForm.ClientSize;
-                dashVisible = Program.MainForm.MainPanel.DashView.Visible;
-                BottomPanel bottom = Program.MainForm.Controls.OfType<BottomPanel>().Single();
+                clientSize = form.ClientSize;
+                dashVisible = form.MainPanel.DashView.Visible;
+                BottomPanel bottom = form.Controls.OfType<BottomPanel>().Single();
                 bottomButtons = bottom.Controls.OfType<ST.Common.Controls.ButtonBar>().Single().Buttons.Count;
-                Program.MainForm.Close();
-            };
-            Application.Idle += idle;
-
-            typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                return true;
+            });
 
             Assert.Equal(new System.Drawing.Size(480, 800), clientSize);
             Assert.True(dashVisible);

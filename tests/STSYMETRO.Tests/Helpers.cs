@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using GpsDataProviderLib;
+using ST.SYMETRO.Classes;
+using ST.SYMETRO.Forms;
+
+namespace STSYMETRO.Tests
+{
+    /// <summary>
+    /// Runs the program as Program.Main joins it, and reaches what the tests need inside it.
+    /// </summary>
+    static class Helpers
+    {
+        /// <summary>
+        /// Runs Program.Main; once the main form is up, calls until on the UI thread every 100 ms
+        /// and closes the form when it returns true or after ten seconds. Returns whether it did.
+        /// </summary>
+        public static bool RunProgram(Func<MainForm, bool> until)
+        {
+            bool done = false;
+            DateTime deadline = DateTime.MaxValue;
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                MainForm form = Program.MainForm;
+                if (form == null || !form.Visible)
+                    return;
+                if (deadline == DateTime.MaxValue)
+                    deadline = DateTime.Now.AddSeconds(10);
+                done = until(form);
+                if (done || DateTime.Now > deadline)
+                {
+                    timer.Enabled = false;
+                    form.Close();
+                }
+            };
+            timer.Enabled = true;
+            typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            timer.Dispose();
+            return done;
+        }
+
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>Delivers a position to the data manager as the GPS driver does.</summary>
+        public static void Deliver(DataManager dataManager, double lat, double lon, double alt = 250, double knots = 3)
+        {
+            ST.SYMETRO.Classes.Gps gps = Field<ST.SYMETRO.Classes.Gps>(dataManager, "gps");
+            gps.PositionUpdated(new GpsPosition
+            {
+                TimeValue = DateTime.UtcNow, DateValue = DateTime.UtcNow, LatitudeValue = lat, LongitudeValue = lon,
+                AltitudeValue = alt, SpeedValue = knots, HeadingValue = 45, SatelliteCountValue = 7,
+                Pdop = 1.5, Hdop = 1.0, Vdop = 1.2, GpsFixType = GpsDataProviderLib.GpsFixType.ThreeDimensional,
+                SatellitesInView = new SatellitesInView()
+            });
+        }
+
+        /// <summary>A new empty folder, with the separator the program's folders end with.</summary>
+        public static string TempFolder()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "stsymetro-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        /// <summary>Writes an NMEA sentence with its checksum.</summary>
+        public static string Nmea(string body)
+        {
+            int sum = 0;
+            foreach (char c in body)
+                sum ^= c;
+            return string.Format("${0}*{1:X2}", body, sum);
+        }
+    }
+}
