@@ -47,6 +47,17 @@ namespace STSYMETRO.Tests
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
+        /// <summary>A data manager that logs every update into LogDir, a new folder.</summary>
+        public static DataManager NewDataManager()
+        {
+            Settings.LogDir = Helpers.TempFolder();
+            Settings.LogInterval = 0;
+            Settings.UseSatelliteTime = false;
+            Settings.UseEllipsoidAltitude = false;
+            Settings.MinPositionQuality = Settings.MinHorizontalQuality = Settings.MinVerticalQuality = 2.5;
+            return new DataManager();
+        }
+
         /// <summary>Delivers a position to the data manager as the GPS driver does.</summary>
         public static void Deliver(DataManager dataManager, double lat, double lon, double alt = 250, double knots = 3)
         {

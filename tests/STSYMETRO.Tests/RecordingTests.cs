@@ -41,21 +41,10 @@ namespace STSYMETRO.Tests
             Assert.Equal("10.0", speed);
         }
 
-        /// <summary>A data manager that logs every update into LogDir, a new folder.</summary>
-        private static DataManager NewDataManager()
-        {
-            Settings.LogDir = Helpers.TempFolder();
-            Settings.LogInterval = 0;
-            Settings.UseSatelliteTime = false;
-            Settings.UseEllipsoidAltitude = false;
-            Settings.MinPositionQuality = Settings.MinHorizontalQuality = Settings.MinVerticalQuality = 2.5;
-            return new DataManager();
-        }
-
         [Fact]
         public void RecordedTrackWithLapsIsSavedAndLoadedBack()
         {
-            DataManager dataManager = NewDataManager();
+            DataManager dataManager = Helpers.NewDataManager();
             dataManager.StartTracking();
             for (int i = 0; i < 4; i++)
                 Helpers.Deliver(dataManager, 50.0 + i * 0.001, 14.0, 250 + i);
@@ -83,7 +72,7 @@ namespace STSYMETRO.Tests
         [Fact]
         public void StopWithoutSavingWritesNoTrackAndRemovesTheDraft()
         {
-            DataManager dataManager = NewDataManager();
+            DataManager dataManager = Helpers.NewDataManager();
             dataManager.StartTracking();
             Helpers.Deliver(dataManager, 50.0, 14.0);
             File.WriteAllText(Settings.LogDir + "_draft.gst", "");
@@ -95,7 +84,7 @@ namespace STSYMETRO.Tests
         [Fact]
         public void WaypointWithoutAFixIsRefusedAndWithOneIsKeptStandalone()
         {
-            DataManager dataManager = NewDataManager();
+            DataManager dataManager = Helpers.NewDataManager();
             Assert.False(dataManager.AddWaypoint("Waypoint 1"));
             Assert.Empty(dataManager.CurrentWaypoints);
 

@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Windows.Forms;
+using ST.SYMETRO.Classes;
+using ST.SYMETRO.Controls;
+using ST.SYMETRO.Forms;
+using Stubs;
+using Xunit;
+
+namespace STSYMETRO.Tests
+{
+    public class MapTests
+    {
+        [Fact]
+        public void DownloadedTilesLandInTheCacheUnderTheirNamesAndTheMapSetFindsThem()
+        {
+            TileServer server = new TileServer(18123);
+            server.Start();
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:18123");
+            Settings.MapCacheDir = Helpers.TempFolder();
+            ReadyEventArgs ready = null;
+            try
+            {
+                using (Form form = new Form())
+                {
+                    Downloader downloader = new Downloader(form);
+                    downloader.Ready += (sender, e) => { ready = e; form.Close(); };
+                    form.Load += delegate
+                    {
+                        downloader.Download(new DownloadData
+                        {
+                            Latitude1 = 50.09, Longitude1 = 14.42, Latitude2 = 50.08, Longitude2 = 14.43, Zoom1 = 12, Zoom2 = 12,
+                            Folder = Settings.MapCacheDir, Provider = MapProvider.Provider.Mapnik, Tiles = new Dictionary<Tile, Tile>()
+                        }, false);
+                    };
+                    Timer timeout = new Timer { Interval = 30000, Enabled = true };
+                    timeout.Tick += delegate { form.Close(); };
+                    Application.Run(form);
+                    timeout.Dispose();
+                }
+            }
+            finally
+            {
+                server.Stop();
+            }
+
+            Assert.NotNull(ready);
+            Assert.Equal(ready.TotalCount, ready.Count);
+            Tile tile = SlippyMapCalc.WorldToTilePos(50.085, 14.425, 12);
+            Assert.True(File.Exists(Settings.MapCacheDir + string.Format("12_{0}_{1}.png", tile.X, tile.Y)));
+            MapSet mapSet = new MapSet();
+            mapSet.LoadMaps();
+            Assert.Equal(ready.TotalCount, mapSet.Tiles.Count);
+            Assert.NotNull(mapSet.GetMaptItem(new GpsCoordinate(50.085, 14.425), 12));
+        }
+
+        [Fact]
+        public void AnchorAlarmFiresOnlyBeyondItsDistance()
+        {
+            DataManager dataManager = Helpers.NewDataManager();
+            Settings.AnchorDistance = 0.1;
+            Settings.AnchorAlarm = true;
+            dataManager.Anchor = new GpsCoordinate(50.0, 14.0);
+            int alarms = 0;
+            dataManager.AnchorSignal += delegate { alarms++; };
+
+            Helpers.Deliver(dataManager, 50.0005, 14.0);
+            Assert.Equal(0, alarms);
+            for (int i = 0; i < 5; i++)
+                Helpers.Deliver(dataManager, 50.002, 14.0);
+            Assert.InRange(alarms, 1, 5);
+
+            Settings.AnchorAlarm = false;
+            Helpers.Deliver(dataManager, 50.002, 14.0);
+            Assert.InRange(alarms, 1, 5);
+        }
+
+        [Fact]
+        public void ElevationGraphOfALoadedTrackIsDrawnTheFirstTimeItIsShown()
+        {
+            DataManager dataManager = Helpers.NewDataManager();
+            dataManager.StartTracking();
+            for (int i = 0; i < 6; i++)
+                Helpers.Deliver(dataManager, 50.0 + i * 0.001, 14.0, 250 + 10 * i);
+            dataManager.StopTracking(true);
+            GstLog.LoadFromFile(Directory.GetFiles(Settings.LogDir).Single(), dataManager.BackgroundTrack, new LapManager());
+
+            ElevationCtrl elevation = new ElevationCtrl { DataManager = dataManager, Size = new System.Drawing.Size(480, 500) };
+            elevation.Shown();
+
+            List<DrawLine> lines = Helpers.Field<List<DrawLine>>(elevation, "backgroundTrack");
+            Assert.NotEmpty(lines);
+            Assert.True(lines.Max(line => line.X2) - lines.Min(line => line.X1) > 100);
+            Assert.True(lines.Min(line => Math.Min(line.Y1, line.Y2)) < lines.Max(line => Math.Max(line.Y1, line.Y2)));
+        }
+
+        [Fact]
+        public void StandaloneWaypointDeletedAfterYesIsGone()
+        {
+            int before = -1, after = -1;
+            Helpers.RunProgram(form =>
+            {
+                DataManager dataManager = Helpers.Field<DataManager>(form, "dataManager");
+                Helpers.Deliver(dataManager, 50.0, 14.0);
+                dataManager.AddWaypoint("Waypoint 1");
+                before = dataManager.CurrentWaypoints.Count;
+                WaypointsCtrl waypoints = Helpers.Field<WaypointsCtrl>(form.MainPanel.MapView, "waypointsCtrl");
+                waypoints.Shown();
+                WaypointsListCtrl list = Helpers.Field<WaypointsListCtrl>(waypoints, "waypointsListCtrl");
+                WaypointsListCtrlItem item = list.Items.Cast<WaypointsListCtrlItem>().Single(i => i.Standalone);
+
+                // Answers Yes in the confirmation as soon as it is up.
+                Timer yes = new Timer { Interval = 200, Enabled = true };
+                yes.Tick += delegate
+                {
+                    AskMessageBoxForm ask = Application.OpenForms.OfType<AskMessageBoxForm>().FirstOrDefault();
+                    if (ask != null)
+                    {
+                        yes.Enabled = false;
+                        typeof(AskMessageBoxForm).GetMethod("leftButton_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ask, new object[] { ask, EventArgs.Empty });
+                    }
+                };
+                typeof(WaypointsCtrl).GetMethod("waypointsListCtrl_DeleteButtonClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(waypoints, new object[] { list, new WaypointsListCtrlEventArgs { Item = item } });
+                yes.Dispose();
+                after = dataManager.CurrentWaypoints.Count;
+                return true;
+            });
+
+            Assert.Equal(1, before);
+            Assert.Equal(0, after);
+        }
+    }
+}
