@@ -42,6 +42,37 @@ namespace STSYMETRO.Tests
             return done;
         }
 
+        /// <summary>
+        /// Answers the next dialog of type T that opens: prepare runs on it, then its private
+        /// handler (a button's click) is invoked. Dispose the returned timer afterwards.
+        /// </summary>
+        public static Timer Answer<T>(string handler, Action<T> prepare = null) where T : Form
+        {
+            Timer timer = new Timer { Interval = 200, Enabled = true };
+            timer.Tick += delegate
+            {
+                foreach (Form open in Application.OpenForms)
+                {
+                    T dialog = open as T;
+                    if (dialog != null && dialog.Visible)
+                    {
+                        timer.Enabled = false;
+                        if (prepare != null)
+                            prepare(dialog);
+                        typeof(T).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { dialog, EventArgs.Empty });
+                        return;
+                    }
+                }
+            };
+            return timer;
+        }
+
+        /// <summary>Invokes a private event handler of owner, as the control it listens to does.</summary>
+        public static void Raise(object owner, string handler, object sender, EventArgs e)
+        {
+            owner.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, new object[] { sender, e });
+        }
+
         public static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);

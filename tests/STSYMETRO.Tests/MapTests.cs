@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Windows.Forms;
 using ST.SYMETRO.Classes;
 using ST.SYMETRO.Controls;
@@ -113,20 +112,8 @@ namespace STSYMETRO.Tests
                 WaypointsListCtrl list = Helpers.Field<WaypointsListCtrl>(waypoints, "waypointsListCtrl");
                 WaypointsListCtrlItem item = list.Items.Cast<WaypointsListCtrlItem>().Single(i => i.Standalone);
 
-                // Answers Yes in the confirmation as soon as it is up.
-                Timer yes = new Timer { Interval = 200, Enabled = true };
-                yes.Tick += delegate
-                {
-                    AskMessageBoxForm ask = Application.OpenForms.OfType<AskMessageBoxForm>().FirstOrDefault();
-                    if (ask != null)
-                    {
-                        yes.Enabled = false;
-                        typeof(AskMessageBoxForm).GetMethod("leftButton_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ask, new object[] { ask, EventArgs.Empty });
-                    }
-                };
-                typeof(WaypointsCtrl).GetMethod("waypointsListCtrl_DeleteButtonClicked", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(waypoints, new object[] { list, new WaypointsListCtrlEventArgs { Item = item } });
-                yes.Dispose();
+                using (Helpers.Answer<AskMessageBoxForm>("leftButton_Click"))
+                    Helpers.Raise(waypoints, "waypointsListCtrl_DeleteButtonClicked", list, new WaypointsListCtrlEventArgs { Item = item });
                 after = dataManager.CurrentWaypoints.Count;
                 return true;
             });

@@ -169,25 +169,20 @@ namespace ST.SYMETRO.Controls
         descrLabel5.Visible = false;
         if (Classes.Program.FormFactor == Classes.Program.DeviceFormFactor.QVGA)
         {
-          int lineHeight = (ClientSize.Height - 25) / 5;
-
           spinLapLabel.Size = new System.Drawing.Size(ClientSize.Width, 25);
           spinLapLabel.Location = new System.Drawing.Point(0, 0);
 
           descrLabel2.Size = new System.Drawing.Size(ClientSize.Width, ClientSize.Height - 25);
-          // The single label starts one line below the spinner, yet is spinner-height shorter than
-          // the client area, so its bottom extends past the control edge.
-          descrLabel2.Location = new System.Drawing.Point(0, spinLapLabel.Bottom + lineHeight);
+          // The single label fills the client area below the spinner.
+          descrLabel2.Location = new System.Drawing.Point(0, spinLapLabel.Bottom);
         }
         else
         {
-          int lineHeight = (ClientSize.Height - 50) / 5;
-
           spinLapLabel.Size = new System.Drawing.Size(ClientSize.Width, 50);
           spinLapLabel.Location = new System.Drawing.Point(0, 0);
 
           descrLabel2.Size = new System.Drawing.Size(ClientSize.Width, ClientSize.Height - 50);
-          descrLabel2.Location = new System.Drawing.Point(0, spinLapLabel.Bottom + lineHeight);
+          descrLabel2.Location = new System.Drawing.Point(0, spinLapLabel.Bottom);
         }
       }
       else

@@ -317,9 +317,8 @@ namespace ST.SYMETRO.Views {
                 if (dlg.ShowDialog() == DialogResult.Yes) {
                     try {
                         if (e.Item.Checked) {
-                            // Only BackgroundTrack is cleared here, and the waypoints loaded for a
-                            // checked waypoint file stay on the map.
                             DataManager.BackgroundTrack.Clear();
+                            DataManager.BackgroundWaypoints.Clear();
                             this.checkedTrack = string.Empty;
                             this.selectedTrack = string.Empty;
                         }
