@@ -14,7 +14,7 @@ namespace STSYMETRO.Tests
     static class Helpers
     {
         /// <summary>
-        /// Runs Program.Main; once the main form is up, calls until on the UI thread every 100 ms
+        /// Runs Program.Main with the default settings; once the main form is up, calls until on the UI thread every 100 ms
         /// and closes the form when it returns true or after ten seconds. Returns whether it did.
         /// </summary>
         public static bool RunProgram(Func<MainForm, bool> until)
@@ -37,6 +37,8 @@ namespace STSYMETRO.Tests
                 }
             };
             timer.Enabled = true;
+            // Each run starts as a first run, with the default settings.
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\SYMETRO", false);
             typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             timer.Dispose();
             return done;
