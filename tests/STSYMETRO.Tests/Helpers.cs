@@ -45,8 +45,8 @@ namespace STSYMETRO.Tests
         }
 
         /// <summary>
-        /// Answers the next dialog of type T that opens: prepare runs on it, then its private
-        /// handler (a button's click) is invoked. Dispose the returned timer afterwards.
+        /// Answers the next modal dialog of type T that opens: prepare runs on it, then its private
+        /// handler (a button's click), if named, is invoked. Dispose the returned timer afterwards.
         /// </summary>
         public static Timer Answer<T>(string handler, Action<T> prepare = null) where T : Form
         {
@@ -56,12 +56,13 @@ namespace STSYMETRO.Tests
                 foreach (Form open in Application.OpenForms)
                 {
                     T dialog = open as T;
-                    if (dialog != null && dialog.Visible)
+                    if (dialog != null && dialog.Visible && dialog.Modal)
                     {
                         timer.Enabled = false;
                         if (prepare != null)
                             prepare(dialog);
-                        typeof(T).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { dialog, EventArgs.Empty });
+                        if (handler != null)
+                            typeof(T).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { dialog, EventArgs.Empty });
                         return;
                     }
                 }

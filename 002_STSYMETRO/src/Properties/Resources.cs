@@ -102,7 +102,7 @@ namespace ST.SYMETRO.Properties
         // Header
         internal static Bitmap RecordingHeader { get { return Blank(32, 32, Color.Red); } }
         internal static Bitmap DeviceLockHeader { get { return Blank(32, 32, Color.Orange); } }
-        internal static Bitmap AlwaysOnHeader { get { return Blank(32, 32, Color.Yellow); } }
+        internal static Bitmap AlwaysOnHeader { get { return Blank(32, 32, Color.Gold); } }
         internal static Bitmap Battery0 { get { return Blank(48, 48, Color.LimeGreen); } }
         internal static Bitmap Battery25 { get { return Blank(48, 48, Color.LimeGreen); } }
         internal static Bitmap Battery50 { get { return Blank(48, 48, Color.LimeGreen); } }
