@@ -26,6 +26,7 @@ namespace Microsoft.WindowsMobile.Forms
             {
                 form.Text = Title;
                 form.ClientSize = new Size(240, 80);
+                form.StartPosition = FormStartPosition.CenterScreen;
                 Button take = new Button { Text = "Take", DialogResult = DialogResult.OK, Bounds = new Rectangle(10, 20, 100, 40) };
                 Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(130, 20, 100, 40) };
                 form.Controls.Add(take);
