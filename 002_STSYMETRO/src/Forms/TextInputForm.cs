@@ -83,6 +83,10 @@ namespace ST.SYMETRO.Forms
             // 
             this.ControlBox = false;
             this.Text = "GPS Sport Tracker";
+            // Full screen, as the device shows it; the resize lays out the label and the box.
+            this.FormBorderStyle = FormBorderStyle.None;
+            this.StartPosition = FormStartPosition.Manual;
+            this.Bounds = new Rectangle(Point.Empty, Program.ScreenResolution);
             
             this.Menu = this.mainMenu;
             this.Controls.Add(this.textLabel);
