@@ -11,7 +11,7 @@ namespace ST.SYMETRO.Classes
         public static Tile WorldToTilePos(double lat, double lon, int zoom)
         {
             int n = 1 << zoom;
-            double latRad = lat * Math.PI / 180.0;
+            double latRad = GpsCalc.DegreeToRadian(lat);
             int x = (int)Math.Floor((lon + 180.0) / 360.0 * n);
             int y = (int)Math.Floor((1.0 - Math.Log(Math.Tan(latRad) + 1.0 / Math.Cos(latRad)) / Math.PI) / 2.0 * n);
             return new Tile(Math.Max(0, Math.Min(n - 1, x)), Math.Max(0, Math.Min(n - 1, y)), zoom);
@@ -24,7 +24,7 @@ namespace ST.SYMETRO.Classes
         {
             double n = Math.PI - 2.0 * Math.PI * y / (1 << zoom);
             double lon = x / (double)(1 << zoom) * 360.0 - 180.0;
-            double lat = 180.0 / Math.PI * Math.Atan(Math.Sinh(n));
+            double lat = GpsCalc.RadianToDegree(Math.Atan(Math.Sinh(n)));
             return new GpsCoordinate(lat, lon);
         }
     }
