@@ -18,6 +18,8 @@ namespace Stubs
     {
         private static readonly Regex PathTile = new Regex(@"/(\d+)/(\d+)/(\d+)\.png$");
         private static readonly Regex QueryTile = new Regex(@"[?&/]x=(\d+)&y=(\d+)&z=(\d+)$");
+        // libgdiplus is not safe to draw with from several threads: tiles are drawn one at a time.
+        private static readonly object DrawLock = new object();
         private readonly TcpListener listener;
 
         public TileServer(int port)
@@ -92,6 +94,7 @@ namespace Stubs
                 x = int.Parse(match.Groups[1].Value); y = int.Parse(match.Groups[2].Value); z = int.Parse(match.Groups[3].Value);
             }
             if (z > 22 || x >= 1 << z || y >= 1 << z) return null;
+            lock (DrawLock)
             using (Bitmap bitmap = new Bitmap(256, 256))
             using (Graphics graphics = Graphics.FromImage(bitmap))
             using (Font font = new Font(FontFamily.GenericSansSerif, 14))

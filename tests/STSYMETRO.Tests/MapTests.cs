@@ -72,6 +72,8 @@ namespace STSYMETRO.Tests
             for (int i = 0; i < 5; i++)
                 Helpers.Deliver(dataManager, 50.002, 14.0);
             Assert.InRange(alarms, 1, 5);
+            // The boat lies north of the anchor: the bearing to the anchor is south.
+            Assert.InRange(dataManager.AnchorBearing.Value, 179.0, 181.0);
 
             Settings.AnchorAlarm = false;
             Helpers.Deliver(dataManager, 50.002, 14.0);

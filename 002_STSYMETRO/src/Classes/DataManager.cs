@@ -487,8 +487,8 @@ namespace ST.SYMETRO.Classes
                 if (Anchor == null) return null;
                 return LongitudeFixed == null || LatitudeFixed == null
                     ? (double?)null
-                    : GpsCalc.CalcBearing(Anchor,
-                        new GpsCoordinate(LatitudeFixed.Value, LongitudeFixed.Value));
+                    : GpsCalc.CalcBearing(new GpsCoordinate(LatitudeFixed.Value, LongitudeFixed.Value),
+                        Anchor);
             }
         }
 

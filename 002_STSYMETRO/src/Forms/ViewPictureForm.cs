@@ -27,6 +27,9 @@ namespace ST.SYMETRO.Forms
 
 			this.ControlBox = false;
 			this.Text = "GPS Sport Tracker";
+			this.FormBorderStyle = FormBorderStyle.None;
+			this.StartPosition = FormStartPosition.Manual;
+			this.Bounds = new Rectangle(Point.Empty, Program.ScreenResolution);
 			this.Menu = mainMenu;
 
 			pictureBox = new PictureCtrl();

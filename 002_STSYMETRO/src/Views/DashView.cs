@@ -243,10 +243,10 @@ namespace ST.SYMETRO.Views
             else if (Settings.Units == Program.Units.Metric)
             {
               // Metric pace is the time to cover one kilometre: 1 / km/h gives hours per km. For
-              // example, 12 km/h gives 1/12 h = 5 minutes, shown as "00:05" (hours:minutes).
+              // example, 12 km/h gives 1/12 h = 5 minutes, shown as "00:05:00" (h:m:s).
               double d = 1.0 / value.Value;
               TimeSpan t = TimeSpan.FromHours(d);
-              speed.DisplayText = string.Format("{0:D2}:{1:D2}", t.Hours, t.Minutes);
+              speed.DisplayText = string.Format("{0:D2}:{1:D2}:{2:D2}", t.Hours, t.Minutes, t.Seconds);
             }
             else if (Settings.Units == Program.Units.Imperial)
             {
@@ -254,7 +254,7 @@ namespace ST.SYMETRO.Views
               // km/h. The incoming value is therefore expected in km/h in both unit systems.
               double d = ConvertUnits.KmInMile / value.Value;
               TimeSpan t = TimeSpan.FromHours(d);
-              speed.DisplayText = string.Format("{0:D2}:{1:D2}", t.Hours, t.Minutes);
+              speed.DisplayText = string.Format("{0:D2}:{1:D2}:{2:D2}", t.Hours, t.Minutes, t.Seconds);
             }
           }
 
