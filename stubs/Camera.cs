@@ -12,7 +12,7 @@ namespace Microsoft.WindowsMobile.Forms
 
     public enum CameraCaptureStillQuality { High }
 
-    public class CameraCaptureDialog
+    public class CameraCaptureDialog : System.ComponentModel.Component
     {
         public string Title { get; set; }
         public CameraCaptureMode Mode { get; set; }

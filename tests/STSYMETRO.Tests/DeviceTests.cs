@@ -23,10 +23,18 @@ namespace STSYMETRO.Tests
                 typeof(DashViewButtonBar).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bar, new object[] { e });
         }
 
+        /// <summary>Lets a countdown dialog run out at its next tick, as when it is left untouched.</summary>
+        private static void RunOut(Form dialog)
+        {
+            dialog.GetType().GetField("timerCount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, 0);
+        }
+
         [Fact]
         public void PictureWaypointIsStoredWithItsPictureInTheTrackAndReadBack()
         {
             string track = null;
+            SimpleMessageBox added = null;
+            System.Drawing.Image listed = null;
             Helpers.RunProgram(form =>
             {
                 DataManager dataManager = Helpers.Field<DataManager>(form, "dataManager");
@@ -34,8 +42,12 @@ namespace STSYMETRO.Tests
                 dataManager.StartTracking();
                 Helpers.Deliver(dataManager, 50.0, 14.0);
                 using (Helpers.Answer<Form>(null, camera => camera.Controls.OfType<Button>().Single(b => b.Text == "Take").PerformClick()))
-                using (Helpers.Answer<SimpleMessageBox>("btn_Click"))
+                using (Helpers.Answer<SimpleMessageBox>(null, box => RunOut(added = box)))
                     Tap(form.MainPanel.DashView.ButtonBar, 2);
+                WaypointsCtrl waypoints = Helpers.Field<WaypointsCtrl>(form.MainPanel.MapView, "waypointsCtrl");
+                waypoints.Shown();
+                listed = Helpers.Field<WaypointsListCtrl>(waypoints, "waypointsListCtrl").Items.Single().Picture;
+                waypoints.Shown();
                 dataManager.StopTracking(true);
                 track = Directory.GetFiles(Settings.LogDir).Single();
                 return true;
@@ -47,6 +59,9 @@ namespace STSYMETRO.Tests
             Assert.StartsWith(Settings.PictDir + "pic_", picture.PictureFile);
             Assert.True(File.Exists(picture.PictureFile));
             Assert.False(File.Exists(Settings.PictDir + "pic.jpg"));
+            // The message closed itself and its countdown stopped; the list let go of the picture it rebuilt.
+            Assert.False(Helpers.Field<Timer>(added, "timer").Enabled);
+            Assert.Throws<ArgumentException>(() => listed.Width);
         }
 
         [Fact]
@@ -69,6 +84,7 @@ namespace STSYMETRO.Tests
         public void LockDisablesTheBottomBarAndEveryDashButtonButTheLock()
         {
             bool bottomWhileLocked = true, recordingWhileLocked = true, bottomAfterUnlock = false;
+            UnlockDeviceForm unanswered = null;
             Helpers.RunProgram(form =>
             {
                 DashViewButtonBar bar = form.MainPanel.DashView.ButtonBar;
@@ -77,6 +93,8 @@ namespace STSYMETRO.Tests
                 bottomWhileLocked = bottom.Enabled;
                 Tap(bar, 0);
                 recordingWhileLocked = Helpers.Field<DataManager>(form, "dataManager").Tracking;
+                using (Helpers.Answer<UnlockDeviceForm>(null, dialog => RunOut(unanswered = dialog)))
+                    Tap(bar, 3);
                 using (Helpers.Answer<UnlockDeviceForm>("okButton_Click"))
                     Tap(bar, 3);
                 bottomAfterUnlock = bottom.Enabled;
@@ -86,6 +104,7 @@ namespace STSYMETRO.Tests
             Assert.False(bottomWhileLocked);
             Assert.False(recordingWhileLocked);
             Assert.True(bottomAfterUnlock);
+            Assert.False(Helpers.Field<Timer>(unanswered, "timer").Enabled);
         }
     }
 }

@@ -92,15 +92,15 @@ namespace STSYMETRO.Tests
             return new DataManager();
         }
 
-        /// <summary>Delivers a position to the data manager as the GPS driver does.</summary>
-        public static void Deliver(DataManager dataManager, double lat, double lon, double alt = 250, double knots = 3)
+        /// <summary>Delivers a position to the data manager as the GPS driver does, with or without its DOP.</summary>
+        public static void Deliver(DataManager dataManager, double lat, double lon, double alt = 250, double knots = 3, bool dop = true)
         {
             ST.SYMETRO.Classes.Gps gps = Field<ST.SYMETRO.Classes.Gps>(dataManager, "gps");
             gps.PositionUpdated(new GpsPosition
             {
                 TimeValue = DateTime.UtcNow, DateValue = DateTime.UtcNow, LatitudeValue = lat, LongitudeValue = lon,
                 AltitudeValue = alt, SpeedValue = knots, HeadingValue = 45, SatelliteCountValue = 7,
-                Pdop = 1.5, Hdop = 1.0, Vdop = 1.2, GpsFixType = GpsDataProviderLib.GpsFixType.ThreeDimensional,
+                Pdop = dop ? 1.5 : (double?)null, Hdop = dop ? 1.0 : (double?)null, Vdop = dop ? 1.2 : (double?)null, GpsFixType = GpsDataProviderLib.GpsFixType.ThreeDimensional,
                 SatellitesInView = new SatellitesInView()
             });
         }

@@ -58,6 +58,27 @@ namespace STSYMETRO.Tests
         }
 
         [Fact]
+        public void TileThatCannotBeWrittenStillReleasesItsConnection()
+        {
+            TileServer server = new TileServer(18124);
+            server.Start();
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:18124");
+            string folder = Helpers.TempFolder();
+            Task task = new Task();
+            try
+            {
+                // More failed writes than the two connections a server is given.
+                for (int i = 0; i < 3; i++)
+                    Assert.Equal(Task.Result.OtherError, task.Download("http://tile.openstreetmap.org/1/0/0.png", folder + "missing/0.png"));
+                Assert.Equal(Task.Result.Success, task.Download("http://tile.openstreetmap.org/1/0/0.png", folder + "0.png"));
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+
+        [Fact]
         public void AnchorAlarmFiresOnlyBeyondItsDistance()
         {
             DataManager dataManager = Helpers.NewDataManager();
@@ -97,6 +118,9 @@ namespace STSYMETRO.Tests
             Assert.NotEmpty(lines);
             Assert.True(lines.Max(line => line.X2) - lines.Min(line => line.X1) > 100);
             Assert.True(lines.Min(line => Math.Min(line.Y1, line.Y2)) < lines.Max(line => Math.Max(line.Y1, line.Y2)));
+            // Turned to a narrower size, the curve is drawn again inside it.
+            elevation.Size = new System.Drawing.Size(240, 500);
+            Assert.True(lines.Max(line => line.X2) < 240);
         }
 
         [Fact]

@@ -67,10 +67,13 @@ namespace STSYMETRO.Tests
             Assert.InRange(track.Distance, 0.3, 0.78);
             Assert.True(laps[0].Distance > 0 && laps[1].Distance > 0);
             Assert.InRange(laps[0].Distance + laps[1].Distance, 0.2, track.Distance);
+            // An item with a speed but no position is no place of the highest speed.
+            track.Add(new TrackItem(null, null, 99.0, DateTime.Now));
+            Assert.NotNull(track.MaxSpeedCoord);
         }
 
         [Fact]
-        public void StopWithoutSavingWritesNoTrackAndRemovesTheDraft()
+        public void StopRemovesTheDraftUnlessTheTrackCouldNotBeWritten()
         {
             DataManager dataManager = Helpers.NewDataManager();
             dataManager.StartTracking();
@@ -79,6 +82,16 @@ namespace STSYMETRO.Tests
             dataManager.StopTracking(false);
 
             Assert.Empty(Directory.GetFiles(Settings.LogDir));
+
+            // Folders stand where the track files of the next seconds would go.
+            for (int s = 0; s < 5; s++)
+                Directory.CreateDirectory(Settings.LogDir + "trk_" + DateTime.Now.AddSeconds(s).ToString("yyyy_MM_dd_HH_mm_ss") + ".gst");
+            dataManager.StartTracking();
+            Helpers.Deliver(dataManager, 50.0, 14.0);
+            File.WriteAllText(Settings.LogDir + "_draft.gst", "");
+            dataManager.StopTracking(true);
+
+            Assert.True(File.Exists(Settings.LogDir + "_draft.gst"));
         }
 
         [Fact]
@@ -88,7 +101,8 @@ namespace STSYMETRO.Tests
             Assert.False(dataManager.AddWaypoint("Waypoint 1"));
             Assert.Empty(dataManager.CurrentWaypoints);
 
-            Helpers.Deliver(dataManager, 50.0, 14.0);
+            // A fix that comes without its DOP is still a fix.
+            Helpers.Deliver(dataManager, 50.0, 14.0, dop: false);
             Assert.True(dataManager.AddWaypoint("Waypoint 2"));
             dataManager.SaveWaypoints();
 

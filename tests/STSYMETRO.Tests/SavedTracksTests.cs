@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using ST.SYMETRO.Classes;
 using ST.SYMETRO.Controls;
 using ST.SYMETRO.Forms;
@@ -119,6 +122,51 @@ namespace STSYMETRO.Tests
             Assert.Equal(1, shown);
             Assert.Equal(0, filesLeft);
             Assert.Equal(0, shownLeft);
+        }
+
+        [Fact]
+        public void InfoKeepsTheGpxTextWhole()
+        {
+            int height = 0, below = -1;
+            Helpers.RunProgram(form =>
+            {
+                SavedTrackInfoCtrl info = Helpers.Field<SavedTrackInfoCtrl>(Helpers.Field<SavedTracksView>(form.MainPanel, "savedTracksView"), "savedTrackInfoCtrl");
+                info.Size = new Size(480, 300);
+                info.GpxTrackDescription = "Morning ride\nby the river";
+                info.Height += 40;
+                height = Helpers.Field<Label>(info, "descrLabel2").Height;
+                below = info.ClientSize.Height - 50;
+                return true;
+            });
+
+            Assert.Equal(below, height);
+        }
+
+        [Fact]
+        public void OnlyAPictureThatIsShownOpensOnATap()
+        {
+            SpinLabelCtrl spin = new SpinLabelCtrl { Size = new Size(480, 50) };
+            spin.Items.Add(new SpinLabelCtrlItem { Text = "Waypoint 1/2", Picture = new Bitmap(40, 30) });
+            spin.Items.Add(new SpinLabelCtrlItem { Text = "Waypoint 2/2" });
+            spin.SelectedIndex = 0;
+            int opened = 0;
+            spin.PictureClick += delegate { opened++; };
+            Action paint = () =>
+            {
+                using (Bitmap screen = new Bitmap(480, 50))
+                using (Graphics graphics = Graphics.FromImage(screen))
+                    typeof(SpinLabelCtrl).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(spin, new object[] { new PaintEventArgs(graphics, spin.ClientRectangle) });
+            };
+            Action tapOnThePicture = () => typeof(SpinLabelCtrl).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(spin, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 70, 25, 0) });
+
+            paint();
+            tapOnThePicture();
+            spin.SelectedIndex = 1;
+            paint();
+            tapOnThePicture();
+
+            Assert.Equal(1, opened);
         }
 
         [Fact]

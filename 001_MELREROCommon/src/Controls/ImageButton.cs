@@ -199,6 +199,7 @@ namespace ST.Common.Controls
                 doubleBufferingHelper.Graphics.DrawImage(this.foregroundImage, this.ClientRectangle,
                     0, 0, this.foregroundImage.Width, this.foregroundImage.Height, GraphicsUnit.Pixel, ia);
             }
+            ia.Dispose();
 
             if (this.Text != null && this.Text.Length > 0)
             {

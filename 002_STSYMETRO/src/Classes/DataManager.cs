@@ -600,17 +600,19 @@ namespace ST.SYMETRO.Classes
             if (LapMode)
                 lapManager.NextLap(currentLap);
 
+            bool saved = true;
             if (save)
             {
                 DateTime t = DateTime.Now;
                 String filename = Settings.LogDir + "trk_" + t.ToString("yyyy_MM_dd_HH_mm_ss",
                     System.Globalization.CultureInfo.InvariantCulture) + ".gst";
-                GstLog.SaveToFile(filename, currentTrack, lapManager, t);
+                saved = GstLog.SaveToFile(filename, currentTrack, lapManager, t);
             }
 
-            // The autosave draft is removed whether or not the track was saved, so a stop without
-            // saving discards it.
-            if (System.IO.File.Exists(Settings.LogDir + "_draft.gst"))
+            // The autosave draft is removed whether or not the track was asked to be saved, so a
+            // stop without saving discards it; a track that could not be written keeps it, and
+            // the next start makes a track of it.
+            if (saved && System.IO.File.Exists(Settings.LogDir + "_draft.gst"))
                 System.IO.File.Delete(Settings.LogDir + "_draft.gst");
 
             currentTrack.Clear();
@@ -740,16 +742,15 @@ namespace ST.SYMETRO.Classes
             if (!Settings.UseEllipsoidAltitude && gps.Data.Altitude != null ||
                 Settings.UseEllipsoidAltitude && gps.Data.EllipsoidAltitude != null)
             {
-                // VerticalDilutionOfPrecision.Value is read without a null check, so an altitude
-                // that arrives without VDOP throws here.
+                // An altitude that arrives without VDOP counts as the worst one accepted.
                 altCorrector.Add(Settings.UseEllipsoidAltitude ? gps.Data.EllipsoidAltitude.Value : gps.Data.Altitude.Value,
-                    gps.Data.VerticalDilutionOfPrecision.Value);
+                    gps.Data.VerticalDilutionOfPrecision ?? Settings.MinVerticalQuality);
                 alt = altCorrector.Altitude;
             }
             if (gps.Data.Latitude != null && gps.Data.Longitude != null)
             {
                 coordCorrector.Add(gps.Data.Latitude.Value, gps.Data.Longitude.Value,
-                    gps.Data.HorizontalDilutionOfPrecision.Value);
+                    gps.Data.HorizontalDilutionOfPrecision ?? Settings.MinHorizontalQuality);
                 lat = coordCorrector.Latitude;
                 lon = coordCorrector.Longitude;
             }
@@ -812,16 +813,16 @@ namespace ST.SYMETRO.Classes
                 else
                 {
                     // The first item after a start or reset is always logged, even without a
-                    // position.
+                    // position; after it, the first item with one.
                     if (lastLogCoord == null)
-                        doLogging = true;
+                        doLogging = currentTrack.Count == 0 || lat != null && lon != null;
                     else
                     {
                         if (lat != null && lon != null)
                         {
-                            // Distance is added up across updates from the last logged point, so
-                            // slow drift still triggers a log eventually.
-                            distanceSinceLastLogging += GpsCalc.CalcDistanceForCoordinates(lastLogCoord,
+                            // Distance is measured from the last logged point, so slow drift
+                            // away from it still triggers a log eventually.
+                            distanceSinceLastLogging = GpsCalc.CalcDistanceForCoordinates(lastLogCoord,
                                 new GpsCoordinate(lat.Value, lon.Value));
                             doLogging = distanceSinceLastLogging >= Convert.ToDouble(Settings.LogInterval) / -1000;
                         }

@@ -33,6 +33,8 @@ namespace ST.SYMETRO.Classes
             
             ThreadStart startInfo = () => CalcSize(dir);
 
+            if (cancelEvent != null)
+                cancelEvent.Close();
             cancelEvent = new ManualResetEvent(false);
             thread = new Thread(startInfo);
             thread.Start();
@@ -77,8 +79,16 @@ namespace ST.SYMETRO.Classes
             }
             catch
             {
-                if (invoker != null)
-                    invoker.Invoke(ready, new object[] {-1L});
+                // The invoker's form may be closed and disposed by now; then no one is left to
+                // tell, and the worker ends quietly.
+                try
+                {
+                    if (invoker != null)
+                        invoker.Invoke(ready, new object[] {-1L});
+                }
+                catch
+                {
+                }
             }
             finally
             {

@@ -55,9 +55,7 @@ namespace ST.SYMETRO.Classes
 
         public override bool Equals(object obj)
         {
-            // A non-GpsCoordinate argument throws InvalidCastException here instead of returning
-            // false.
-            GpsCoordinate c = (GpsCoordinate)obj;
+            GpsCoordinate c = obj as GpsCoordinate;
             if (c == null) return false;
             // Equality uses exact double comparison, so coordinates that differ by rounding are
             // unequal.

@@ -72,9 +72,8 @@ namespace ST.SYMETRO.Classes
                         foreach (XmlElement seg in trkSegs)
                         {
                             XmlNodeList points = seg.GetElementsByTagName(XmlHelper.TRKPT);
-                            // Each segment overwrites the count, so only the point count of the
-                            // last segment of the first track decides the result.
-                            pointsCount = points.Count;
+                            // The points of all segments of the first track are counted.
+                            pointsCount += points.Count;
                         }
 
                         break;
@@ -211,10 +210,8 @@ namespace ST.SYMETRO.Classes
         {
             double? retval = null;
 
-            // Casting each child to XmlElement in the foreach throws InvalidCastException when
-            // there is a text or comment child. The caller's catch turns that into an aborted
-            // load.
-            foreach(XmlElement child in element.ChildNodes)
+            // Text and comment children are walked over too; their names never match.
+            foreach(XmlNode child in element.ChildNodes)
             {
                 if (child.Name == XmlHelper.ELE)
                 {
@@ -237,7 +234,7 @@ namespace ST.SYMETRO.Classes
         {
             double? retval = null;
 
-            foreach (XmlElement child in element.ChildNodes)
+            foreach (XmlNode child in element.ChildNodes)
             {
                 if (child.Name == XmlHelper.SPEED)
                 {
@@ -261,7 +258,7 @@ namespace ST.SYMETRO.Classes
         {
             string retval = string.Empty;
 
-            foreach (XmlElement child in element.ChildNodes)
+            foreach (XmlNode child in element.ChildNodes)
             {
                 if (child.Name == XmlHelper.NAME)
                 {

@@ -114,10 +114,10 @@ namespace ST.SYMETRO.Classes
 			if (Settings.Units == Program.Units.Metric)
 			{
 				// InvariantCulture keeps the decimal point a dot whatever the phone locale. Hours
-				// are printed without days, so a total time of 26 hours shows as 02:00:00.
+				// count whole days too, so a total time of 26 hours shows as 26:00:00.
 				desc_text = doc.CreateTextNode(String.Format(CultureInfo.InvariantCulture, 
 					"Max. speed: {0:F1}km/h, avg. speed: {1:F1}km/h, distance: {2:F3}km, up: {3:F0}m, down: {4:F0}m, total time: {5:D2}:{6:D2}:{7:D2}", 
-					max, avg, distance, up, down, elapsed.Hours, elapsed.Minutes, elapsed.Seconds));
+					max, avg, distance, up, down, (int)elapsed.TotalHours, elapsed.Minutes, elapsed.Seconds));
 			}
 			else if (Settings.Units == Program.Units.Imperial)
 			{
@@ -126,7 +126,7 @@ namespace ST.SYMETRO.Classes
 				desc_text = doc.CreateTextNode(String.Format(CultureInfo.InvariantCulture,
 					"Max. speed: {0:F1}mph, avg. speed: {1:F1}mph, distance: {2:F3}mi, up: {3:F0}ft, down: {4:F0}ft, total time: {5:D2}:{6:D2}:{7:D2}",
 					ConvertUnits.Km2Miles(max), ConvertUnits.Km2Miles(avg), ConvertUnits.Km2Miles(distance), ConvertUnits.Meters2Feet(up),
-					ConvertUnits.Meters2Feet(down), elapsed.Hours, elapsed.Minutes, elapsed.Seconds));
+					ConvertUnits.Meters2Feet(down), (int)elapsed.TotalHours, elapsed.Minutes, elapsed.Seconds));
 			}
 			else
 				desc_text = doc.CreateTextNode(String.Empty);

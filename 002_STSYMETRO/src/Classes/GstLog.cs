@@ -45,10 +45,10 @@ namespace ST.SYMETRO.Classes
 		/// <param name="filePath">where to save</param>
 		/// <param name="waypoints">what to save</param>
 		/// <param name="date">when</param>
-		public static void SaveToFile(string filePath, Waypoints waypoints, DateTime date)
+		/// <returns>true if success; an error, including a failed open, is logged</returns>
+		public static bool SaveToFile(string filePath, Waypoints waypoints, DateTime date)
 		{
-			// Any error, including a failed open, is swallowed, so the caller gets no signal
-			// either way.
+			bool result = false;
 			try
 			{
 				// FileMode.Create overwrites any existing file at this path.
@@ -133,10 +133,13 @@ namespace ST.SYMETRO.Classes
 						}
 					}
 				}
+				result = true;
 			}
-			catch
+			catch (Exception ex)
 			{
+				Helper.LogException(LogEntryType.Error, "Waypoints could not be saved", ex);
 			}
+			return result;
 		}
 
 		/// <summary>
@@ -146,9 +149,11 @@ namespace ST.SYMETRO.Classes
 		/// <param name="track">track to save</param>
 		/// <param name="lapManager">laps info to save</param>
 		/// <param name="date">when</param>
-		public static void SaveToFile(string filePath, Track track, LapManager lapManager,
+		/// <returns>true if success; an error is logged</returns>
+		public static bool SaveToFile(string filePath, Track track, LapManager lapManager,
 			DateTime date)
 		{
+			bool result = false;
 			try
 			{
 				using (FileStream stream = new FileStream(filePath, FileMode.Create))
@@ -301,10 +306,13 @@ namespace ST.SYMETRO.Classes
 						}
 					}
 				}
+				result = true;
 			}
-			catch
+			catch (Exception ex)
 			{
+				Helper.LogException(LogEntryType.Error, "Track could not be saved", ex);
 			}
+			return result;
 		}
 
 		/// <summary>
@@ -324,7 +332,7 @@ namespace ST.SYMETRO.Classes
 				// only the items read before the error. lapManager is not cleared, and laps are
 				// appended to whatever it holds.
 				track.Clear();
-				using (FileStream stream = new FileStream(filePath, FileMode.Open))
+				using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
 				{
 					using (BinaryReader reader = new BinaryReader(stream))
 					{
@@ -379,7 +387,7 @@ namespace ST.SYMETRO.Classes
 			{
 				// Cleared first, so a failed read leaves only the points read before the error.
 				waypoints.Clear();
-				using (FileStream stream = new FileStream(filePath, FileMode.Open))
+				using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
 				{
 					using (BinaryReader reader = new BinaryReader(stream))
 					{
@@ -423,7 +431,7 @@ namespace ST.SYMETRO.Classes
 			
 			try
 			{
-				using (FileStream stream = new FileStream(filePath, FileMode.Open))
+				using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
 				{
 					using (BinaryReader reader = new BinaryReader(stream))
 					{

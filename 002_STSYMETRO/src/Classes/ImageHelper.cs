@@ -10,12 +10,13 @@ namespace ST.SYMETRO.Classes
     {
         public static void OverlayText(string file1,string file2, string text)
         {            
-            // Any failure is swallowed, so a missing source or unwritable target leaves no output
-            // and no error.
+            // A missing source or an unwritable target throws to the caller; the image, and so
+            // its file, and the graphics are released either way.
+            Graphics graph = null;
+            System.Drawing.Image sourceImg = null;
             try
             {
-                Graphics graph = null;
-                System.Drawing.Image sourceImg = new Bitmap(file1);
+                sourceImg = new Bitmap(file1);
                 graph = Graphics.FromImage(sourceImg);
                 graph.DrawImage(sourceImg, 0, 0);                
                 SizeF textSize = graph.MeasureString(text, PaintResources.WindowFont);                
@@ -23,11 +24,13 @@ namespace ST.SYMETRO.Classes
                 // 240-pixel image the text starts at y = 210.
                 graph.DrawString(text, PaintResources.WindowFont, PaintResources.YellowBrush, 10, sourceImg.Height - textSize.Height - 10);
                 sourceImg.Save(file2, ImageFormat.Jpeg);
-                graph.Dispose();
             }
-            catch
+            finally
             {
-
+                if (graph != null)
+                    graph.Dispose();
+                if (sourceImg != null)
+                    sourceImg.Dispose();
             }
         }
     }

@@ -35,10 +35,10 @@ namespace ST.SYMETRO.Classes
                 }
             }
 
-            doc.Save(Program.ProgramFolder + "language.xml");
             // Resetting to null ends the collection so that later string reads do not write into
-            // this document.
+            // this document, even when the save below fails.
             Strings.StringsElement = null;
+            doc.Save(Program.ProgramFolder + "language.xml");
         }
 
         /// <summary>

@@ -122,9 +122,7 @@ namespace ST.SYMETRO.Classes
 			{
 				if (brownBrush == null)
 				{
-					// This brush is created with Color.Black, so anything drawn with BrownBrush
-					// comes out the same as BlackBrush.
-					brownBrush = new SolidBrush(Color.Black);
+					brownBrush = new SolidBrush(Color.Brown);
 				}
 
 				return brownBrush;

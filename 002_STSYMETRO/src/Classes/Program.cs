@@ -51,17 +51,23 @@ namespace ST.SYMETRO.Classes
                     if (MessageBox.Show(message, Program.ProgramTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
                     {
                         ScreenOrientation oldOrientation = SystemSettings.ScreenOrientation;
-                        SystemSettings.ScreenOrientation = ScreenOrientation.Angle0;
+                        // A device that is landscape at Angle0 is turned by 90 degrees instead.
+                        SystemSettings.ScreenOrientation = oldOrientation == ScreenOrientation.Angle0 ? ScreenOrientation.Angle90 : ScreenOrientation.Angle0;
                         // The cached bounds are swapped by hand because they were read before the
                         // rotation, so Run sees the portrait width and height.
                         int width = screen.Width;
                         screen.Width = screen.Height;
                         screen.Height = width;
                         screenProportion = DeviceScreenProportion.Portrait;
-                        Run();
-                        // Restored only after Application.Run returns; if Run throws, the catch
-                        // path leaves the device in portrait.
-                        SystemSettings.ScreenOrientation = oldOrientation;
+                        // Restored after Application.Run returns, and also when Run throws.
+                        try
+                        {
+                            Run();
+                        }
+                        finally
+                        {
+                            SystemSettings.ScreenOrientation = oldOrientation;
+                        }
                     }
                 }
                 else
@@ -196,9 +202,13 @@ namespace ST.SYMETRO.Classes
                             // Free threading lets the MTA main thread call the provider without
                             // marshalling.
                             inprocServer32RegKey.SetValue("ThreadingModel", "Free", RegistryValueKind.String);
+                            inprocServer32RegKey.Close();
                         }
+                        gpsCLSIDRegKey.Close();
                     }
+                    gpsCLSIDSubKey.Close();
                 }
+                clsid.Close();
             }
         }
 

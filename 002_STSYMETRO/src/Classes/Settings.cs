@@ -127,6 +127,8 @@ namespace ST.SYMETRO.Classes
             // never read from or written to the registry.
             PictDir = Program.ProgramFolder + "Pics" + Path.DirectorySeparatorChar;
             LanguageDir = Program.ProgramFolder + "Lang" + Path.DirectorySeparatorChar;
+            if (regkey != null)
+                regkey.Close();
         }
 
         public static void Save()
@@ -185,6 +187,7 @@ namespace ST.SYMETRO.Classes
             regkey.SetValue(UseDmsKey, UseDms ? "true" : "false");
             regkey.SetValue(GpxWriteSpeedKey, GpxWriteSpeed ? "true" : "false");
             regkey.SetValue(GpsKey, Gps ? "true" : "false");
+            regkey.Close();
         }
 
         /// <summary>

@@ -213,8 +213,9 @@ namespace ST.SYMETRO.Classes
         }
 
         /// <summary>
-        /// Rescans all items on each read. Waypoint items and speeds of zero or less are skipped,
-        /// and on a tie the earliest item wins, so the result is null when no item qualifies.
+        /// Rescans all items on each read. Waypoint items, items without a coordinate and speeds of
+        /// zero or less are skipped, and on a tie the earliest item wins, so the result is null
+        /// when no item qualifies.
         /// </summary>
         public GpsCoordinate MaxSpeedCoord
         {
@@ -224,7 +225,7 @@ namespace ST.SYMETRO.Classes
                 double maxSpeed = 0;
                 foreach (TrackItem item in this.data)
                 {
-                    if (item.Speed != null && !item.IsWaypoint)
+                    if (item.Speed != null && !item.IsWaypoint && item.Coordinate != null)
                     {
                         if (item.Speed.Value > maxSpeed)
                         {

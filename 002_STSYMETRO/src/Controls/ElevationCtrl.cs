@@ -564,11 +564,14 @@ namespace ST.SYMETRO.Controls
             // Resizes the off-screen buffer to match the client area, so OnPaint draws into a
             // bitmap of the right size.
             doubleBufferHelper.ProcessResize(ClientSize.Width, ClientSize.Height);
-            // The plotting area follows the size, so Shown() can compute before the first paint.
+            // The plotting area follows the size, so Shown() can compute before the first paint,
+            // and the curves are computed again in the new area.
             viewRect.X = LeftMargin;
             viewRect.Width = Width - RightMargin - LeftMargin;
             viewRect.Y = TopMargin;
             viewRect.Height = Height - BottomMargin - TopMargin;
+            if (DataManager != null)
+                Calculate();
         }
 
         /// <summary>

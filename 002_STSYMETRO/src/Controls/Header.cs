@@ -293,9 +293,8 @@ namespace ST.SYMETRO.Controls
         protected override void OnMouseDown(MouseEventArgs e) {
             base.OnMouseDown(e);
 
-            // The hit area assumes the bars start at x = 10, which is the layout used outside
-            // QVGA. On QVGA they are drawn at x = 5.
-            Rectangle rect = new Rectangle(10, (ClientSize.Height - satelliteHeight) / 2, satelliteWidth, satelliteHeight);
+            // The hit area starts where the bars are drawn: x = 5 on QVGA, 10 otherwise.
+            Rectangle rect = new Rectangle(Program.FormFactor == Program.DeviceFormFactor.QVGA ? 5 : 10, (ClientSize.Height - satelliteHeight) / 2, satelliteWidth, satelliteHeight);
             Point point = new Point(e.X, e.Y);
 
             if (rect.Contains(point)) {

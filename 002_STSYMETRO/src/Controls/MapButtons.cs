@@ -95,7 +95,7 @@ namespace ST.SYMETRO.Controls
           graphics.DrawImage(normalImage, zoomOutRect, 0, 0, normalImage.Width, normalImage.Height, GraphicsUnit.Pixel, imageAttr);
         }
 
-        graphics.DrawImage(zoomOutImage, zoomOutRect, 0, 0, zoomInImage.Width, zoomInImage.Height, GraphicsUnit.Pixel, imageAttr);
+        graphics.DrawImage(zoomOutImage, zoomOutRect, 0, 0, zoomOutImage.Width, zoomOutImage.Height, GraphicsUnit.Pixel, imageAttr);
       }
 
       // ProcessMouseUp checks KeepInCenter again, so a hidden button never fires even if it was

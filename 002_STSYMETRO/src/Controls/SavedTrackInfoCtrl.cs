@@ -68,6 +68,7 @@ namespace ST.SYMETRO.Controls
         Forms.ViewPictureForm viewForm = new ST.SYMETRO.Forms.ViewPictureForm();
         viewForm.Image = img;
         viewForm.ShowDialog();
+        viewForm.Dispose();
       }
     }
 
@@ -80,6 +81,7 @@ namespace ST.SYMETRO.Controls
       set 
       {
         ChangeLayout(false);
+        DisposePictures();
         spinLapLabel.Items.Clear();
         ClearDescription();
         trackInfo = value;
@@ -95,6 +97,7 @@ namespace ST.SYMETRO.Controls
       set
       {
         ChangeLayout(true);
+        DisposePictures();
         spinLapLabel.Items.Clear();
         ClearDescription();
         trackInfo = null;
@@ -148,12 +151,11 @@ namespace ST.SYMETRO.Controls
     }
 
     /// <summary>
-    /// Always goes back to the five-line layout, so a resize while GPX text is shown puts it into a
-    /// short line and shows empty labels.
+    /// Keeps the layout shown: GPX text (no trackInfo, one spinner item) stays in its tall label.
     /// </summary>
     protected override void OnResize(System.EventArgs e)
     {
-      ChangeLayout(false);
+      ChangeLayout(trackInfo == null && spinLapLabel.Items.Count > 0);
     }
     /// <summary>
     /// The spinner is 25 px high on VGA and 50 px otherwise; the rest is split into five equal
@@ -399,6 +401,15 @@ namespace ST.SYMETRO.Controls
     /// Every Fill method calls this first, so a field left unset never shows stale text from the
     /// previous item.
     /// </summary>
+    /// <summary>
+    /// Releases the waypoint pictures, and so their files, before the items holding them go.
+    /// </summary>
+    private void DisposePictures()
+    {
+      foreach (SpinLabelCtrlItem item in spinLapLabel.Items)
+        if (item.Picture != null)
+          item.Picture.Dispose();
+    }
     private void ClearDescription()
     {
       descrLabel1.Text = string.Empty;

@@ -546,6 +546,7 @@ namespace ST.SYMETRO.Controls
                     GraphicsUnit.Pixel,
                     attr);
             }
+            attr.Dispose();
         }
 
         private void DrawText(Graphics graphics, ItemInternal item)
@@ -570,9 +571,8 @@ namespace ST.SYMETRO.Controls
                     leftButtonRect = new Rectangle(leftFooterMargin, ClientRectangle.Bottom - footerHeight + (footerHeight - backNormalImage.Height / 2) / 2, backNormalImage.Width / 2, backNormalImage.Height / 2);
                     rightButtonRect = new Rectangle(ClientRectangle.Right - rightFooterMargin - nextNormalImage.Width / 2, ClientRectangle.Bottom - footerHeight + (footerHeight - nextNormalImage.Height / 2) / 2, nextNormalImage.Width / 2, nextNormalImage.Height / 2);
 
-                    // Landscape draws each image at half size. The delete width is added in full,
-                    // so the centered group sits slightly left of center.
-                    int exportButonWidth = exportGpxNormalImage.Width / 2 + renameNormalImage.Width / 2 + deleteNormalImage.Width + 4;
+                    // Landscape draws each image at half size, so the group is centered at that size.
+                    int exportButonWidth = exportGpxNormalImage.Width / 2 + renameNormalImage.Width / 2 + deleteNormalImage.Width / 2 + 4;
 
                     exportButtonRect = new Rectangle((ClientRectangle.Width - exportButonWidth) / 2, ClientRectangle.Bottom - footerHeight + (footerHeight - exportGpxNormalImage.Height / 2) / 2, exportGpxNormalImage.Width / 2, exportGpxNormalImage.Height / 2);
                     renameButtonRect = new Rectangle(exportButtonRect.Right + 2, ClientRectangle.Bottom - footerHeight + (footerHeight - renameNormalImage.Height / 2) / 2, renameNormalImage.Width / 2, renameNormalImage.Height / 2);

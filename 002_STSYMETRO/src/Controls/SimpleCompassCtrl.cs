@@ -82,7 +82,7 @@ namespace ST.SYMETRO.Controls
             SizeF sizeE = doubleBufferingHelper.Graphics.MeasureString("E", PaintResources.MapTextFont);
             this.doubleBufferingHelper.Graphics.DrawString("E", PaintResources.MapTextFont, PaintResources.BlackBrush, x + size / 2 - sizeE.Width, this.ClientSize.Height / 2 - sizeE.Height / 2);
             SizeF sizeS = doubleBufferingHelper.Graphics.MeasureString("S", PaintResources.MapTextFont);
-            this.doubleBufferingHelper.Graphics.DrawString("S", PaintResources.MapTextFont, PaintResources.BlackBrush, this.ClientSize.Width / 2 - sizeN.Width / 2, y + size / 2 - sizeS.Height);
+            this.doubleBufferingHelper.Graphics.DrawString("S", PaintResources.MapTextFont, PaintResources.BlackBrush, this.ClientSize.Width / 2 - sizeS.Width / 2, y + size / 2 - sizeS.Height);
             SizeF sizeW = doubleBufferingHelper.Graphics.MeasureString("W", PaintResources.MapTextFont);
             this.doubleBufferingHelper.Graphics.DrawString("W", PaintResources.MapTextFont, PaintResources.BlackBrush, x - size / 2, this.ClientSize.Height / 2 - sizeE.Height / 2);
 

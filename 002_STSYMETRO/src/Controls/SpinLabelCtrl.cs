@@ -272,6 +272,8 @@ namespace ST.SYMETRO.Controls
             {
                 this.dbh.Graphics.DrawRectangle(this.pen, rect);
             }
+            // Set again below only while a picture is shown, so a click finds no picture otherwise.
+            this.pictureRect = Rectangle.Empty;
             if (this.items.Count > 0 && this.selectedIndex != -1)
             {
                 string text = this.items[this.selectedIndex].Text;
@@ -292,9 +294,6 @@ namespace ST.SYMETRO.Controls
                         double imgratio = (double)img.Width / (double)img.Height;
                         int imgheight = height;
                         int imgwidth = (int)(imgheight * imgratio);
-                        // pictureRect is only updated while a picture is shown, so it keeps its
-                        // last value after the picture goes away. OnMouseDown still hit-tests
-                        // against it.
                         this.pictureRect = new Rectangle(this.leftButtonRect.Right + 10, 0, imgwidth, imgheight);
                         this.dbh.Graphics.DrawImage(img, this.pictureRect, new Rectangle(0, 0, img.Width, img.Height), GraphicsUnit.Pixel);
                     }

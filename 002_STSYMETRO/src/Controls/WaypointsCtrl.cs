@@ -42,6 +42,7 @@ namespace ST.SYMETRO.Controls
 				{
 					ViewPictureForm vpf = new ViewPictureForm() { Image = img };
 					vpf.ShowDialog();
+					vpf.Dispose();
 				}
 			}
 		}
@@ -55,7 +56,8 @@ namespace ST.SYMETRO.Controls
 			{
 				if (!e.Item.Standalone)
 				{
-					new SimpleMessageBox(Program.MainForm, MessageBoxSize.Normal) { MessageText = Strings.This_Waypoint_Can_t_Be_Deleted_Exclamation_Mark }.ShowDialog();
+					using (SimpleMessageBox box = new SimpleMessageBox(Program.MainForm, MessageBoxSize.Normal) { MessageText = Strings.This_Waypoint_Can_t_Be_Deleted_Exclamation_Mark })
+						box.ShowDialog();
 				}
 				else
 				{
@@ -72,6 +74,7 @@ namespace ST.SYMETRO.Controls
 						// Waypoint, so it always reflects the data manager.
 						FillList();
 					}
+					form.Dispose();
 				}
 			}
 		}
@@ -105,6 +108,7 @@ namespace ST.SYMETRO.Controls
 					}
 					FillList();
 				}
+				form.Dispose();
 			}
 		}
 
@@ -140,6 +144,10 @@ namespace ST.SYMETRO.Controls
 		/// </summary>
 		private void FillList()
 		{
+			// The pictures of the old items are released, and so their files, before the rebuild.
+			foreach (WaypointsListCtrlItem item in waypointsListCtrl.Items)
+				if (item.Picture != null)
+					item.Picture.Dispose();
 			waypointsListCtrl.Items.Clear();
 			foreach (TrackItem tri in DataManager.CurrentTrack)
 			{

@@ -188,11 +188,12 @@ namespace ST.SYMETRO.Forms
 		}
 
 		/// <summary>
-		/// Makes the form reusable for another download; the button was disabled by a click and is
-		/// not re-enabled here.
+		/// Makes the form reusable for another download, with the button that a click disabled
+		/// enabled again.
 		/// </summary>
 		public void Reset()
 		{
+			btn.Enabled = true;
 			this.progressBar.Value = 0;
 			btn.Text = Strings.Cancel;
 			label.Text = Strings.Downloading_Ellipsis;

@@ -297,6 +297,7 @@ namespace ST.SYMETRO.Forms
 					dlg.DefaultFileName = filename;
 					
 					dlg.ShowDialog();
+					dlg.Dispose();
 					
 					// A missing file means the user cancelled the camera, so no waypoint is added.
 					if (File.Exists(Settings.PictDir + filename))

@@ -271,10 +271,8 @@ namespace ST.SYMETRO.Forms
 
 			#region Bottom controls
 			// Bottom panel
-			gpsOnButton.NormalImage = Properties.Resources.Button_Normal_80x50;
-			gpsOnButton.PressedImage = Properties.Resources.Button_Pressed_80x50;
-			// The on button's disabled image is the 140x60 one, while its normal and pressed
-			// images are 80x50.
+			gpsOnButton.NormalImage = Properties.Resources.Button_Normal_140x60;
+			gpsOnButton.PressedImage = Properties.Resources.Button_Pressed_140x60;
 			gpsOnButton.DisabledImage = Properties.Resources.Button_Disabled_140x60;
 			gpsOnButton.Text = "GPS ON";
 			gpsOnButton.Font = PaintResources.ButtonFont;

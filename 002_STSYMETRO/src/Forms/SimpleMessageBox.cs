@@ -121,9 +121,11 @@ namespace ST.SYMETRO.Forms
 				timer.Tick += new EventHandler((_s, _e) =>
 				{
 					// This checks for zero before counting down, so the text reaches "(0)" one
-					// tick before the close. The timer is not disposed on this path.
+					// tick before the close. The timer is stopped and released before it.
 					if (timerCount <= 0)
 					{
+						timer.Enabled = false;
+						timer.Dispose();
 						Close();
 						DialogResult = DialogResult.Cancel; //Must be cancel (small red X) to process escape button keys.
 					}

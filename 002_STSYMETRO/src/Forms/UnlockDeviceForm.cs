@@ -115,9 +115,11 @@ namespace ST.SYMETRO.Forms
                 {
                     // The countdown starts at timerCount = 5. The label shows 4 down to 0 over
                     // five ticks, and the sixth tick, about six seconds after load, closes the
-                    // dialog with No.
+                    // dialog with No; the timer is stopped and released first.
                     if (timerCount <= 0)
                     {
+                        timer.Enabled = false;
+                        timer.Dispose();
                         this.Close();
                         DialogResult = DialogResult.No;
                     }

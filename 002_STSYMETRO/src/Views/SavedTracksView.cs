@@ -75,8 +75,8 @@ namespace ST.SYMETRO.Views {
                 }
 
                 if (item.Type == SavedTracksListCtrlItem.LogType.Gst) {
-                    // The export target is a bare file name with no directory, so it resolves
-                    // against the process's current directory rather than the log directory.
+                    // The export target is a bare file name; GpxLogWriter writes it into the GPX
+                    // folder.
                     item.ExportFile = Path.GetFileNameWithoutExtension(fileName) + ".gpx";
                 } else {
                     item.ExportFile = string.Empty;
@@ -307,15 +307,16 @@ namespace ST.SYMETRO.Views {
         }
 
         /// <summary>
-        /// Deletes the file after confirmation. If the item is the one shown on the map, the
-        /// background track is cleared and the remembered paths are reset, so the refresh does not
-        /// refer to a missing file.
+        /// Deletes the file after confirmation; a file that cannot be deleted changes nothing. If
+        /// the item is the one shown on the map, the background track is cleared and the
+        /// remembered paths are reset, so the refresh does not refer to a missing file.
         /// </summary>
         void savedTracksCtrl_DeleteButtonClick(object sender, SavedTracksListCtrlEventArgs e) {
             if (e.Item != null) {
                 DeleteTrackDialogForm dlg = new DeleteTrackDialogForm(Program.MainForm);
                 if (dlg.ShowDialog() == DialogResult.Yes) {
                     try {
+                        File.Delete(e.Item.File);
                         if (e.Item.Checked) {
                             DataManager.BackgroundTrack.Clear();
                             DataManager.BackgroundWaypoints.Clear();
@@ -323,7 +324,6 @@ namespace ST.SYMETRO.Views {
                             this.selectedTrack = string.Empty;
                         }
 
-                        File.Delete(e.Item.File);
                         this.savedTrackInfoCtrl.TrackInfo = null;
                         this.Shown();
                     } catch {

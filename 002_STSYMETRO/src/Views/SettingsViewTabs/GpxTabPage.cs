@@ -171,8 +171,7 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
         }
 
         /// <summary>
-        /// The wait cursor is set before the folder dialog is built. If the user cancels, nothing
-        /// here resets it to Default; the OK branch resets it after saving the new path.
+        /// The wait cursor is set before the folder dialog is built and reset once it is done.
         /// </summary>
         private void changeGpxFolderButton_Click(object sender, EventArgs e)
         {
@@ -186,14 +185,15 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
                 string dir = sff.DirectoryPath;
                 Settings.GpxLogDir = dir;
                 gpxFolderLocationTextbox.Text = Settings.GpxLogDir;
-                Cursor.Current = Cursors.Default;
             }
+            Cursor.Current = Cursors.Default;
+            sff.Dispose();
         }
 
         /// <summary>
         /// Deletes only the files directly in the log folder; subfolders and their contents are
-        /// left in place. A missing folder is skipped silently, but a File.Delete failure throws
-        /// out of the handler before the cursor is reset.
+        /// left in place. A missing folder is skipped silently, and a file that cannot be deleted
+        /// (open or read-only) stays while the others go.
         /// </summary>
         private void clearGpxFolderButton_Click(object sender, EventArgs e)
         {
@@ -206,7 +206,13 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
                 {
                     foreach (string n in names)
                     {
-                        File.Delete(n);
+                        try
+                        {
+                            File.Delete(n);
+                        }
+                        catch
+                        {
+                        }
                     }
                 }
             }

@@ -110,8 +110,9 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
                 // Maps are reloaded so the map set reads tiles from the new folder immediately.
                 Classes.Program.MapSet.LoadMaps();
                 currentCacheLocationTextbox.Text = Classes.Settings.MapCacheDir;
-                Cursor.Current = Cursors.Default;
             }
+            Cursor.Current = Cursors.Default;
+            selectXml.Dispose();
         }
 
         /// <summary>
@@ -132,9 +133,15 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
                 {
                     foreach (string filename in files)
                     {
-                        // A locked or read-only file throws here and stops the remaining
-                        // deletions, leaving the cursor as a wait cursor.
-                        File.Delete(filename);
+                        // A locked or read-only file stays; the remaining ones are still
+                        // deleted.
+                        try
+                        {
+                            File.Delete(filename);
+                        }
+                        catch
+                        {
+                        }
                     }
                 }
             }

@@ -310,9 +310,9 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
                 // old folder.
                 Settings.LogDir = newLogFolderPath;
                 logFolderLocationTextbox.Text = Settings.LogDir;
-
-                Cursor.Current = Cursors.Default;
             }
+            Cursor.Current = Cursors.Default;
+            selectDirForm.Dispose();
         }
 
         private void clearLogFolderButton_Click(object sender, EventArgs e)
@@ -331,9 +331,15 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
                 {
                     foreach (string file in files)
                     {
-                        // A file that cannot be deleted throws out of this loop. In that case the
-                        // cursor stays as the wait cursor and the in-memory data is not cleared.
-                        File.Delete(file);
+                        // A file that cannot be deleted (open or read-only) stays; the others
+                        // are still deleted and the in-memory data is still cleared.
+                        try
+                        {
+                            File.Delete(file);
+                        }
+                        catch
+                        {
+                        }
                     }
                 }
             }

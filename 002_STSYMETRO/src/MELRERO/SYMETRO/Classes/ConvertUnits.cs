@@ -88,6 +88,9 @@ namespace ST.SYMETRO.Classes
       val1 -= m;
       val1 *= 60.0;
       double s = Math.Round(val1);
+      // Seconds that round up to 60 carry into the minutes, and 60 minutes into the degrees.
+      if (s >= 60) { s -= 60; m++; }
+      if (m >= 60) { m -= 60; d++; }
       // The invariant culture keeps the output the same whatever the device locale.
       return String.Format(CultureInfo.InvariantCulture.NumberFormat, "{0:F0}°{1:F0}'{2:F0}\"", d, m, s);
     }
@@ -107,6 +110,8 @@ namespace ST.SYMETRO.Classes
       val1 *= 60.0;
       // Seconds keep two decimals here, where GetDmsRepresentation rounds them to whole seconds.
       double s = Math.Round(val1,2);
+      if (s >= 60) { s -= 60; m++; }
+      if (m >= 60) { m -= 60; d++; }
       return String.Format(CultureInfo.InvariantCulture.NumberFormat, "{0:F0}°{1:F0}'{2:F2}\"", d, m, s);
     }
 

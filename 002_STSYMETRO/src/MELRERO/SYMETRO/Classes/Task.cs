@@ -306,22 +306,24 @@ namespace ST.SYMETRO.Classes
         // The timeout is in milliseconds, so 10 seconds.
         myReq.Timeout = 10000;
         myReq.UserAgent = "Mozilla/5.0 (Windows; U; Windows NT 5.1; de; rv:1.9.2) Gecko/20100115 Firefox/3.6";
-        WebResponse result = myReq.GetResponse();
-
-        Stream receiveStream = result.GetResponseStream();
-
-        const int Length = 1024;
-        byte[] buffer = new byte[Length];
-        int bytesRead = 0;
-
-        // FileMode.Create overwrites any existing file of that name.
-        using (FileStream sw = new FileStream(fileName, FileMode.Create))
+        // The response, and so its connection, is closed even when the read or write throws.
+        using (WebResponse result = myReq.GetResponse())
         {
-          while ((bytesRead = receiveStream.Read(buffer, 0, Length)) > 0)
-            sw.Write(buffer, 0, bytesRead);
-        }
+          Stream receiveStream = result.GetResponseStream();
 
-        result.Close();
+          const int Length = 1024;
+          byte[] buffer = new byte[Length];
+          int bytesRead = 0;
+
+          // FileMode.Create overwrites any existing file of that name.
+          using (FileStream sw = new FileStream(fileName, FileMode.Create))
+          {
+            while ((bytesRead = receiveStream.Read(buffer, 0, Length)) > 0)
+              sw.Write(buffer, 0, bytesRead);
+          }
+
+          result.Close();
+        }
       }
       catch (WebException e)
       {

@@ -1370,6 +1370,7 @@ namespace ST.SYMETRO.Controls
                 // Get graphics object for this image
                 Graphics mapImgGraphics = Graphics.FromImage(mapImage);
                 mapMatrix.Render(mapImgGraphics, centerPoint, centerCoord);
+                mapImgGraphics.Dispose();
 
                 mapImageNeedUpdate = false;
             }
