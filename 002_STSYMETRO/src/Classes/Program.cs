@@ -51,8 +51,10 @@ namespace ST.SYMETRO.Classes
                     if (MessageBox.Show(message, Program.ProgramTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
                     {
                         ScreenOrientation oldOrientation = SystemSettings.ScreenOrientation;
-                        // A device that is landscape at Angle0 is turned by 90 degrees instead.
-                        SystemSettings.ScreenOrientation = oldOrientation == ScreenOrientation.Angle0 ? ScreenOrientation.Angle90 : ScreenOrientation.Angle0;
+                        // A device that is landscape upright (at Angle0 or Angle180) is turned by 90
+                        // degrees instead.
+                        SystemSettings.ScreenOrientation = oldOrientation == ScreenOrientation.Angle0 || oldOrientation == ScreenOrientation.Angle180
+                            ? ScreenOrientation.Angle90 : ScreenOrientation.Angle0;
                         // The cached bounds are swapped by hand because they were read before the
                         // rotation, so Run sees the portrait width and height.
                         int width = screen.Width;
