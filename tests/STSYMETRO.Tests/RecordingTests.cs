@@ -85,7 +85,7 @@ namespace STSYMETRO.Tests
 
             // Folders stand where the track files of the next seconds would go.
             for (int s = 0; s < 5; s++)
-                Directory.CreateDirectory(Settings.LogDir + "trk_" + DateTime.Now.AddSeconds(s).ToString("yyyy_MM_dd_HH_mm_ss") + ".gst");
+                Directory.CreateDirectory(Settings.LogDir + "trk_" + DateTime.Now.AddSeconds(s).ToString("yyyy_MM_dd_HH_mm_ss", System.Globalization.CultureInfo.InvariantCulture) + ".gst");
             dataManager.StartTracking();
             Helpers.Deliver(dataManager, 50.0, 14.0);
             File.WriteAllText(Settings.LogDir + "_draft.gst", "");
