@@ -321,8 +321,6 @@ namespace ST.SYMETRO.Classes
             while ((bytesRead = receiveStream.Read(buffer, 0, Length)) > 0)
               sw.Write(buffer, 0, bytesRead);
           }
-
-          result.Close();
         }
       }
       catch (WebException e)
