@@ -25,7 +25,7 @@ namespace ST.SYMETRO.Controls
         /// Backing delegate for SelectionChanged. The events here use explicit synchronized
         /// accessors; they are invoked by null-checking the field directly.
         /// </summary>
-        private EventHandler<SavedTracksListCtrlEventArgs> av;
+        private EventHandler<SavedTracksListCtrlEventArgs> selectionChanged;
         private Font textFont;
         private Font itemTextFont;
         private int itemHeight;
@@ -110,76 +110,76 @@ namespace ST.SYMETRO.Controls
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                av += value;
+                selectionChanged += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                av -= value;
+                selectionChanged -= value;
             }
         }
 
-        private EventHandler<SavedTracksListCtrlEventArgs> aw;
+        private EventHandler<SavedTracksListCtrlEventArgs> itemChecked;
 
         public event EventHandler<SavedTracksListCtrlEventArgs> ItemChecked
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                aw += value;
+                itemChecked += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                aw -= value;
+                itemChecked -= value;
             }
         }
 
-        private EventHandler<SavedTracksListCtrlEventArgs> ax;
+        private EventHandler<SavedTracksListCtrlEventArgs> exportButtonClick;
 
         public event EventHandler<SavedTracksListCtrlEventArgs> ExportButtonClick
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                ax += value;
+                exportButtonClick += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                ax -= value;
+                exportButtonClick -= value;
             }
         }
 
-        private EventHandler<SavedTracksListCtrlEventArgs> ay;
+        private EventHandler<SavedTracksListCtrlEventArgs> deleteButtonClick;
 
         public event EventHandler<SavedTracksListCtrlEventArgs> DeleteButtonClick
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                ay += value;
+                deleteButtonClick += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                ay -= value;
+                deleteButtonClick -= value;
             }
         }
 
-        private EventHandler<SavedTracksListCtrlEventArgs> az;
+        private EventHandler<SavedTracksListCtrlEventArgs> renameButtonClick;
 
         public event EventHandler<SavedTracksListCtrlEventArgs> RenameButtonClick
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                az += value;
+                renameButtonClick += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                az -= value;
+                renameButtonClick -= value;
             }
         }
 
@@ -350,9 +350,9 @@ namespace ST.SYMETRO.Controls
                 {
                     invokeItemChecked.Checked = false;
 
-                    if (aw != null)
+                    if (itemChecked != null)
                     {
-                        aw(this,
+                        itemChecked(this,
                             new SavedTracksListCtrlEventArgs()
                             {
                                 Item = invokeItemChecked
@@ -369,9 +369,9 @@ namespace ST.SYMETRO.Controls
                         {
                             item.Checked = false;
 
-                            if (aw != null)
+                            if (itemChecked != null)
                             {
-                                aw(this,
+                                itemChecked(this,
                                     new SavedTracksListCtrlEventArgs()
                                     {
                                         Item = item
@@ -382,9 +382,9 @@ namespace ST.SYMETRO.Controls
 
                     invokeItemChecked.Checked = true;
 
-                    if (aw != null)
+                    if (itemChecked != null)
                     {
-                        aw(this,
+                        itemChecked(this,
                             new SavedTracksListCtrlEventArgs()
                             {
                                 Item = invokeItemChecked
@@ -402,9 +402,9 @@ namespace ST.SYMETRO.Controls
                     item.Selected = (item == invokeSelectionChanged);
                 }
 
-                if (av != null)
+                if (selectionChanged != null)
                 {
-                    av(this,
+                    selectionChanged(this,
                         new SavedTracksListCtrlEventArgs()
                         {
                             Item = invokeSelectionChanged.Item
@@ -454,9 +454,9 @@ namespace ST.SYMETRO.Controls
             {
                 var invokeItem = selectedItem != null ? selectedItem.Item : null;
 
-                if (az != null)
+                if (renameButtonClick != null)
                 {
-                    az(this,
+                    renameButtonClick(this,
                         new SavedTracksListCtrlEventArgs()
                         {
                             Item = invokeItem
@@ -467,9 +467,9 @@ namespace ST.SYMETRO.Controls
             {
                 var invokeItem = selectedItem != null ? selectedItem.Item : null;
 
-                if (ay != null)
+                if (deleteButtonClick != null)
                 {
-                    ay(this,
+                    deleteButtonClick(this,
                         new SavedTracksListCtrlEventArgs()
                         {
                             Item = invokeItem
@@ -480,9 +480,9 @@ namespace ST.SYMETRO.Controls
             {
                 var invokeItem = selectedItem != null ? selectedItem.Item : null;
 
-                if (ax != null)
+                if (exportButtonClick != null)
                 {
-                    ax(this,
+                    exportButtonClick(this,
                         new SavedTracksListCtrlEventArgs()
                         {
                             Item = invokeItem
@@ -756,9 +756,9 @@ namespace ST.SYMETRO.Controls
                 currentIndex++;
             }
 
-            if (av != null)
+            if (selectionChanged != null)
             {
-                av(this,
+                selectionChanged(this,
                     new SavedTracksListCtrlEventArgs()
                     {
                         Item = toSelect
@@ -800,7 +800,7 @@ namespace ST.SYMETRO.Controls
     /// </summary>
     public class SavedTracksListCtrlItem
     {
-        private bool ch;
+        private bool checkedState;
 
         public SavedTracksListCtrlItem()
         {
@@ -817,10 +817,10 @@ namespace ST.SYMETRO.Controls
 
         public bool Checked
         {
-            get { return ch; }
+            get { return checkedState; }
             set
             {
-                ch = value;
+                checkedState = value;
 
                 // Parent is null until the item is attached to a list, so setting Checked on a
                 // free item does not repaint anything.
