@@ -781,22 +781,20 @@ namespace ST.SYMETRO.Classes
                 {
                     // Elapsed hours; the zero check stops the first update from dividing by zero.
                     // Example: 3 distance units over 0.5 h gives an average of 6.
-                    double avgSpeed = TotalElapsed.TotalHours;
-                    if (avgSpeed != 0)
+                    double elapsedHours = TotalElapsed.TotalHours;
+                    if (elapsedHours != 0)
                     {
-                        double avgSpeedKmH = currentTrack.Distance / (double)avgSpeed;
-                        currentTrack.AverageSpeed = avgSpeedKmH;
+                        currentTrack.AverageSpeed = currentTrack.Distance / elapsedHours;
                     }
                     currentTrack.Elapsed = TotalElapsed;
                 }
 
                 if (lapStart != DateTime.MinValue)
                 {
-                    double avgSpeed = LapElapsed.TotalHours;
-                    if (avgSpeed != 0)
+                    double elapsedHours = LapElapsed.TotalHours;
+                    if (elapsedHours != 0)
                     {
-                        double avgSpeedKmH = currentLap.Distance / (double)avgSpeed;
-                        currentLap.AverageSpeed = avgSpeedKmH;
+                        currentLap.AverageSpeed = currentLap.Distance / elapsedHours;
                     }
                     currentLap.Elapsed = LapElapsed;
                 }

@@ -98,8 +98,8 @@ namespace ST.SYMETRO.Controls
                     // Only azimuth is used, so every satellite is placed on the rim of the circle.
                     // Zero degrees (north) points up and 90 (east) to the right; screen Y grows
                     // downward.
-                    int satX = (int)Math.Round((Math.Sin((double)((double)SatelliteAzimuth[i]) * Math.PI / 180d)) * radius, 0) + radius + offset;
-                    int satY = (int)Math.Round((-Math.Cos((double)((double)SatelliteAzimuth[i]) * Math.PI / 180d)) * radius, 0) + radius + offset;
+                    int satX = (int)Math.Round((Math.Sin((double)SatelliteAzimuth[i] * Math.PI / 180d)) * radius, 0) + radius + offset;
+                    int satY = (int)Math.Round((-Math.Cos((double)SatelliteAzimuth[i] * Math.PI / 180d)) * radius, 0) + radius + offset;
 
                     int satSize = 10;
                     if (Program.FormFactor == Program.DeviceFormFactor.QVGA) satSize = 6; else if (Program.FormFactor == Program.DeviceFormFactor.VGA) satSize = 10; else if (Program.FormFactor == Program.DeviceFormFactor.WVGA) satSize = 10;

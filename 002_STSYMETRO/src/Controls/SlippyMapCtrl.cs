@@ -1116,10 +1116,8 @@ namespace ST.SYMETRO.Controls
                 GpsCoordinate start = new GpsCoordinate(latitudeY, longitudeX);
 
                 // Go through the list of basic scales and find a suitable one
-                foreach (double curr in scales)
+                foreach (double dist in scales)
                 {
-                    // Bottom right point
-                    double dist = (double)curr;
                     // Calculate second point of scaled line
                     GpsCoordinate end = GpsCalc.CalcCoordinateFromStartPoint(start,
                         Settings.Units == Program.Units.Metric ? dist : ConvertUnits.Miles2Km(dist), 90);
