@@ -62,7 +62,7 @@ namespace ST.SYMETRO.Classes
 
             TrackPoint p1 = data[0];    // Coordinates five seconds ago
             TrackPoint p2 = data[4];    // Coordinates now
-            double Height = p2.Elevation - p1.Elevation;
+            double height = p2.Elevation - p1.Elevation;
 
             double dist_m = 0.0;    // Cumulative distance so far, in m
 
@@ -79,7 +79,7 @@ namespace ST.SYMETRO.Classes
             // For example, 4 m gained over 80 m gives 5 percent.
             if (dist_m != 0.0) {
                 // Climbing in percent
-                climbing = Height * 100.0 / dist_m;
+                climbing = height * 100.0 / dist_m;
             }
         }
     }

@@ -33,7 +33,7 @@ namespace ST.SYMETRO.Classes
 
         public bool IsDownloading { get { return downloading; } }
 
-        public bool Download(DownloadData data, bool wolrdMap)
+        public bool Download(DownloadData data, bool worldMap)
         {
             // A second call while busy reports success without queuing anything.
             if (downloading)
@@ -44,7 +44,7 @@ namespace ST.SYMETRO.Classes
 
             List<TaskItem> items = new List<TaskItem>();
 
-            if (!wolrdMap)
+            if (!worldMap)
             {
                 for (int zoom = data.Zoom1; zoom <= data.Zoom2; zoom++)
                 {
@@ -148,11 +148,8 @@ namespace ST.SYMETRO.Classes
         {
             if (tasks != null)
             {
-                List<WaitHandle> handlers = new List<WaitHandle>();
-
                 for (int i = 0; i < tasks.Length; i++)
                 {
-                    handlers.Add(tasks[i].ReadyEvent);
                     tasks[i].Cancel();
                 }
 

@@ -51,7 +51,7 @@ namespace ST.SYMETRO.Classes
 
         #endregion
 
-        #region Overriden methodss
+        #region Overridden methods
 
         public override bool Equals(object obj)
         {

@@ -171,8 +171,8 @@ namespace ST.SYMETRO.Classes
 
         private void ParseTrkptElement(XmlElement trkptElement, Track track)
         {
-            double latitude = XmlHelper.ReadAtttributeDouble(trkptElement, "lat");
-            double longitude = XmlHelper.ReadAtttributeDouble(trkptElement, "lon");
+            double latitude = XmlHelper.ReadAttributeDouble(trkptElement, "lat");
+            double longitude = XmlHelper.ReadAttributeDouble(trkptElement, "lon");
             GpsCoordinate new_point = new GpsCoordinate(latitude, longitude);
             double? alt = ReadElevation(trkptElement);
             double? spd = ReadSpeed(trkptElement);
@@ -183,8 +183,8 @@ namespace ST.SYMETRO.Classes
 
         private void ParseWptElement(XmlElement wptElement, Track track)
         {
-            double latitude = XmlHelper.ReadAtttributeDouble(wptElement, "lat");
-            double longitude = XmlHelper.ReadAtttributeDouble(wptElement, "lon");
+            double latitude = XmlHelper.ReadAttributeDouble(wptElement, "lat");
+            double longitude = XmlHelper.ReadAttributeDouble(wptElement, "lon");
             GpsCoordinate new_point = new GpsCoordinate(latitude, longitude);
             double? alt = ReadElevation(wptElement);
             double? spd = ReadSpeed(wptElement);
@@ -197,8 +197,8 @@ namespace ST.SYMETRO.Classes
 
         private void ParseWptElement(XmlElement wptElement, Waypoints waypoints)
         {
-            double latitude = XmlHelper.ReadAtttributeDouble(wptElement, "lat");
-            double longitude = XmlHelper.ReadAtttributeDouble(wptElement, "lon");
+            double latitude = XmlHelper.ReadAttributeDouble(wptElement, "lat");
+            double longitude = XmlHelper.ReadAttributeDouble(wptElement, "lon");
             string descr = ReadName(wptElement);
             double? spd = ReadSpeed(wptElement);
             Waypoint item = new Waypoint(latitude, longitude, descr);

@@ -8,7 +8,7 @@ namespace ST.SYMETRO.Classes
     /// </summary>
     public class ImageHelper
     {
-        public static void OverlayText(string file1,string file2, string text)
+        public static void OverlayText(string sourceFile,string targetFile, string text)
         {            
             // A missing source or an unwritable target throws to the caller; the image, and so
             // its file, and the graphics are released either way.
@@ -16,14 +16,14 @@ namespace ST.SYMETRO.Classes
             System.Drawing.Image sourceImg = null;
             try
             {
-                sourceImg = new Bitmap(file1);
+                sourceImg = new Bitmap(sourceFile);
                 graph = Graphics.FromImage(sourceImg);
                 graph.DrawImage(sourceImg, 0, 0);                
                 SizeF textSize = graph.MeasureString(text, PaintResources.WindowFont);                
                 // Baseline sits 10 pixels above the bottom edge; with a 20-pixel text height on a
                 // 240-pixel image the text starts at y = 210.
                 graph.DrawString(text, PaintResources.WindowFont, PaintResources.YellowBrush, 10, sourceImg.Height - textSize.Height - 10);
-                sourceImg.Save(file2, ImageFormat.Jpeg);
+                sourceImg.Save(targetFile, ImageFormat.Jpeg);
             }
             finally
             {

@@ -85,7 +85,7 @@ namespace ST.SYMETRO.Classes
 
                 if (docRoot.Name == "strings")
                 {
-                    string lang = XmlHelper.ReadAtttributeString(docRoot, "lang");
+                    string lang = XmlHelper.ReadAttributeString(docRoot, "lang");
                     // A file declaring the default language is not added again, but two files with
                     // the same other name are both listed.
                     if (lang != DefaultLanguage)
@@ -96,7 +96,7 @@ namespace ST.SYMETRO.Classes
                         XmlNodeList stringNodes = docRoot.GetElementsByTagName("string");
                         foreach (XmlElement sNode in stringNodes)
                         {
-                            string key = XmlHelper.ReadAtttributeString(sNode, "key");
+                            string key = XmlHelper.ReadAttributeString(sNode, "key");
                             string str = sNode.InnerText;
                             AddString(lang, key, str);
                         }

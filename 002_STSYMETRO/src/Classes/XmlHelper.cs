@@ -29,11 +29,11 @@ namespace ST.SYMETRO.Classes
         /// <param name="element">Element.</param>
         /// <param name="name">Attribute name.</param>
         /// <returns>Integer value.</returns>
-        public static int ReadAtttributeInt(XmlElement element, string name)
+        public static int ReadAttributeInt(XmlElement element, string name)
         {
             // A missing, empty or malformed attribute yields 0, so a real 0 cannot be told apart
             // from an absent value.
-            string value = XmlHelper.ReadAtttributeString(element, name);
+            string value = XmlHelper.ReadAttributeString(element, name);
             int result = 0;
             try
             {
@@ -52,7 +52,7 @@ namespace ST.SYMETRO.Classes
         /// <param name="element">Element.</param>
         /// <param name="name">Attribute name.</param>
         /// <returns>String value.</returns>
-        public static string ReadAtttributeString(XmlElement element, string name)
+        public static string ReadAttributeString(XmlElement element, string name)
         {
             XmlAttribute attrib = element.Attributes[name];
             if (attrib == null)
@@ -69,9 +69,9 @@ namespace ST.SYMETRO.Classes
         /// <param name="element">Element.</param>
         /// <param name="name">Attribute name.</param>
         /// <returns>Double value.</returns>
-        public static double ReadAtttributeDouble(XmlElement element, string name)
+        public static double ReadAttributeDouble(XmlElement element, string name)
         {
-            string value = XmlHelper.ReadAtttributeString(element, name);
+            string value = XmlHelper.ReadAttributeString(element, name);
             double result = 0;
             try
             {

@@ -18,8 +18,8 @@ namespace ST.SYMETRO.Controls
         Brush batteryFontBrush = new SolidBrush(Color.White);
         Pen satellitePen = new Pen(Color.Gray, 1);
         Brush satelliteBrush = new SolidBrush(Color.FromArgb(224, 224, 224));
-        Brush satelliteBackgroubndBrush = new SolidBrush(Color.FromArgb(48, 48, 48));
-        Brush satelliteGreenBackgroubndBrush = new SolidBrush(Color.DarkGreen);
+        Brush satelliteBackgroundBrush = new SolidBrush(Color.FromArgb(48, 48, 48));
+        Brush satelliteGreenBackgroundBrush = new SolidBrush(Color.DarkGreen);
 
         Font batteryFont;
 
@@ -236,9 +236,9 @@ namespace ST.SYMETRO.Controls
 
                     // A green background marks a GPS fix. Otherwise the background is dark gray.
                     if (gpsOk)
-                        graphics.FillRectangle(satelliteGreenBackgroubndBrush, borderrect);
+                        graphics.FillRectangle(satelliteGreenBackgroundBrush, borderrect);
                     else
-                        graphics.FillRectangle(satelliteBackgroubndBrush, borderrect);
+                        graphics.FillRectangle(satelliteBackgroundBrush, borderrect);
 
                     // The bar grows upward from the bottom of its slot.
                     Rectangle rect = new Rectangle(x + (index * satelliteBarWidth + index), y + (satelliteBarHeight - barHeight), satelliteBarWidth, barHeight);

@@ -572,9 +572,9 @@ namespace ST.SYMETRO.Controls
                     rightButtonRect = new Rectangle(ClientRectangle.Right - rightFooterMargin - nextNormalImage.Width / 2, ClientRectangle.Bottom - footerHeight + (footerHeight - nextNormalImage.Height / 2) / 2, nextNormalImage.Width / 2, nextNormalImage.Height / 2);
 
                     // Landscape draws each image at half size, so the group is centered at that size.
-                    int exportButonWidth = exportGpxNormalImage.Width / 2 + renameNormalImage.Width / 2 + deleteNormalImage.Width / 2 + 4;
+                    int buttonsWidth = exportGpxNormalImage.Width / 2 + renameNormalImage.Width / 2 + deleteNormalImage.Width / 2 + 4;
 
-                    exportButtonRect = new Rectangle((ClientRectangle.Width - exportButonWidth) / 2, ClientRectangle.Bottom - footerHeight + (footerHeight - exportGpxNormalImage.Height / 2) / 2, exportGpxNormalImage.Width / 2, exportGpxNormalImage.Height / 2);
+                    exportButtonRect = new Rectangle((ClientRectangle.Width - buttonsWidth) / 2, ClientRectangle.Bottom - footerHeight + (footerHeight - exportGpxNormalImage.Height / 2) / 2, exportGpxNormalImage.Width / 2, exportGpxNormalImage.Height / 2);
                     renameButtonRect = new Rectangle(exportButtonRect.Right + 2, ClientRectangle.Bottom - footerHeight + (footerHeight - renameNormalImage.Height / 2) / 2, renameNormalImage.Width / 2, renameNormalImage.Height / 2);
                     deleteButtonRect = new Rectangle(renameButtonRect.Right + 2, ClientRectangle.Bottom - footerHeight + (footerHeight - deleteNormalImage.Height / 2) / 2, deleteNormalImage.Width / 2, deleteNormalImage.Height / 2);
                 }
@@ -585,9 +585,9 @@ namespace ST.SYMETRO.Controls
 
                     // Total width of the three buttons plus two 5 px gaps, used to center the
                     // group.
-                    int exportButonWidth = exportGpxNormalImage.Width + renameNormalImage.Width + deleteNormalImage.Width + 10;
+                    int buttonsWidth = exportGpxNormalImage.Width + renameNormalImage.Width + deleteNormalImage.Width + 10;
 
-                    exportButtonRect = new Rectangle((ClientRectangle.Width - exportButonWidth) / 2, ClientRectangle.Bottom - footerHeight + (footerHeight - exportGpxNormalImage.Height) / 2, exportGpxNormalImage.Width, exportGpxNormalImage.Height);
+                    exportButtonRect = new Rectangle((ClientRectangle.Width - buttonsWidth) / 2, ClientRectangle.Bottom - footerHeight + (footerHeight - exportGpxNormalImage.Height) / 2, exportGpxNormalImage.Width, exportGpxNormalImage.Height);
                     renameButtonRect = new Rectangle(exportButtonRect.Right + 5, ClientRectangle.Bottom - footerHeight + (footerHeight - renameNormalImage.Height) / 2, renameNormalImage.Width, renameNormalImage.Height);
                     deleteButtonRect = new Rectangle(renameButtonRect.Right + 5, ClientRectangle.Bottom - footerHeight + (footerHeight - deleteNormalImage.Height) / 2, deleteNormalImage.Width, deleteNormalImage.Height);
                 }

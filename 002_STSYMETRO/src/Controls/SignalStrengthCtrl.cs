@@ -15,7 +15,7 @@ namespace ST.SYMETRO.Controls
         DoubleBufferingHelper doubleBufferHelper = new DoubleBufferingHelper();
         private Brush satelliteRedBrush = new SolidBrush(Color.Red);
         private Brush satelliteGreenBrush = new SolidBrush(Color.Green);
-        private Brush satelliteBackgroubndBrush = new SolidBrush(Color.FromArgb(48, 48, 48));
+        private Brush satelliteBackgroundBrush = new SolidBrush(Color.FromArgb(48, 48, 48));
 
         public SignalStrengthCtrl()
         {
@@ -60,7 +60,7 @@ namespace ST.SYMETRO.Controls
                 // Each of the 12 slots is a twelfth of the width with a 1-pixel gap; at width 240
                 // a slot is 20 pixels and its bar 19.
                 Rectangle backgroundRectangle = new Rectangle(i * (this.ClientSize.Width / 12) + 1, 0, this.ClientSize.Width / 12 - 1, this.ClientSize.Height);
-                doubleBufferHelper.Graphics.FillRectangle(satelliteBackgroubndBrush, backgroundRectangle);
+                doubleBufferHelper.Graphics.FillRectangle(satelliteBackgroundBrush, backgroundRectangle);
                 Rectangle r = new Rectangle(i * (this.ClientSize.Width / 12) + 1, this.ClientSize.Height - scaledSignal, this.ClientSize.Width / 12 - 1, scaledSignal);
                 // Bars are green while the fix is good and red otherwise.
                 if (DataManager.GpsOk)

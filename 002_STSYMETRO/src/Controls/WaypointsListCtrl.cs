@@ -25,7 +25,7 @@ namespace ST.SYMETRO.Controls {
         private Brush blackBrush = new SolidBrush(Color.Black);
         private Brush greenBrush = new SolidBrush(Color.LightGreen);
         private Brush backgroundBrush = new SolidBrush(Color.FromArgb(128, 128, 128));
-        private Brush fotterBackgroundBrush = new SolidBrush(Color.White);
+        private Brush footerBackgroundBrush = new SolidBrush(Color.White);
         private Image normalImage = Resources.Button_Normal_80x50;
         private Image pressedImage = Resources.Button_Pressed_80x50;
         private Image backNormalImage = Resources.Back_Normal;

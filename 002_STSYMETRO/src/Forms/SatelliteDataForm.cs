@@ -79,7 +79,7 @@ namespace ST.SYMETRO.Forms
 		/// <summary>
 		/// Ярлык "Горизонтальный DOP"
 		/// </summary>
-		private Label lbHorisontalDilution;
+		private Label lbHorizontalDilution;
 		/// <summary>
 		/// Ярлык "Вертикальный DOP"
 		/// </summary>
@@ -134,7 +134,7 @@ namespace ST.SYMETRO.Forms
 			lbTime = new Label();
 			// Данные в центре
 			lbPositionDilution = new Label();
-			lbHorisontalDilution = new Label();
+			lbHorizontalDilution = new Label();
 			lbVerticalDilution = new Label();
 			lbGpsFixQuality = new Label();
 			lbGpsFixType = new Label();
@@ -247,11 +247,11 @@ namespace ST.SYMETRO.Forms
 			lbVerticalDilution.BackColor = PaintResources.BackColor;
 			lbVerticalDilution.Text = "";
 			lbVerticalDilution.Font = font;
-			centerPanel.Controls.Add(lbHorisontalDilution);
-			lbHorisontalDilution.ForeColor = Color.White;
-			lbHorisontalDilution.BackColor = PaintResources.BackColor;
-			lbHorisontalDilution.Text = "";
-			lbHorisontalDilution.Font = font;
+			centerPanel.Controls.Add(lbHorizontalDilution);
+			lbHorizontalDilution.ForeColor = Color.White;
+			lbHorizontalDilution.BackColor = PaintResources.BackColor;
+			lbHorizontalDilution.Text = "";
+			lbHorizontalDilution.Font = font;
 			centerPanel.Controls.Add(lbGpsFixQuality);
 			lbGpsFixQuality.ForeColor = Color.White;
 			lbGpsFixQuality.BackColor = PaintResources.BackColor;
@@ -597,15 +597,15 @@ namespace ST.SYMETRO.Forms
 			{
 				// Если включен GPS?
 				if (Settings.Gps == false)
-					lbHorisontalDilution.Text = string.Empty;
+					lbHorizontalDilution.Text = string.Empty;
 				// Данные существуют
 				else if (value != null)
 					// Вывести данные
-					lbHorisontalDilution.Text = string.Format("{0}: {1:F1}", ST.SYMETRO.Classes.Strings.Hor_DOP, value.Value);
+					lbHorizontalDilution.Text = string.Format("{0}: {1:F1}", ST.SYMETRO.Classes.Strings.Hor_DOP, value.Value);
 				// Для данных никаких сведений
 				else
 					// Формат данных "неизвестно"
-					lbHorisontalDilution.Text = string.Format("{0}: -.-", ST.SYMETRO.Classes.Strings.Hor_DOP);
+					lbHorizontalDilution.Text = string.Format("{0}: -.-", ST.SYMETRO.Classes.Strings.Hor_DOP);
 			}
 		}
 		/// <summary>
@@ -819,9 +819,9 @@ namespace ST.SYMETRO.Forms
 			width = (ClientSize.Width / 2) - 30;
 			lbPositionDilution.Location = new Point(1, 5);
 			lbPositionDilution.Size = new Size(width, height);
-			lbHorisontalDilution.Location = new Point(1, lbPositionDilution.Bottom);
-			lbHorisontalDilution.Size = new Size(width, height);
-			lbVerticalDilution.Location = new Point(1, lbHorisontalDilution.Bottom);
+			lbHorizontalDilution.Location = new Point(1, lbPositionDilution.Bottom);
+			lbHorizontalDilution.Size = new Size(width, height);
+			lbVerticalDilution.Location = new Point(1, lbHorizontalDilution.Bottom);
 			lbVerticalDilution.Size = new Size(width, height);
 
 			// Данные GPS-fix в центральной панели справа
