@@ -99,7 +99,7 @@ namespace ST.SYMETRO.Classes
     /// </summary>
     /// <param name="val">Value.</param>   
     /// <returns>DMS representation</returns>
-    public static string GetDmsRepresentation2(double val)
+    public static string GetPreciseDmsRepresentation(double val)
     {
       double val1 = Math.Abs(val);
       double d = Math.Floor(val1);

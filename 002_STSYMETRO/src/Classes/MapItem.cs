@@ -139,10 +139,10 @@ namespace ST.SYMETRO.Classes
       {
         // This is pixels per degree of longitude divided by pixels per degree of latitude. For
         // example, a tile 0.5° wide and 0.25° tall gives 512 / 1024 = 0.5.
-        double latRatio = imageWidth / (this.BottomRight.Longitude - this.TopLeft.Longitude);
-        double longRatio = imageHeight / (this.TopLeft.Latitude - this.BottomRight.Latitude);
+        double lonRatio = imageWidth / (this.BottomRight.Longitude - this.TopLeft.Longitude);
+        double latRatio = imageHeight / (this.TopLeft.Latitude - this.BottomRight.Latitude);
 
-        return latRatio / longRatio;
+        return lonRatio / latRatio;
       }
     }
 

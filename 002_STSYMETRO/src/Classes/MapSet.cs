@@ -86,7 +86,7 @@ namespace ST.SYMETRO.Classes
         /// <param name="coord">GPS Coordinate.</param>
         /// <param name="zoom">Zoom.</param>
         /// <returns>Map at the given position.</returns>
-        public MapItem GetMaptItem(GpsCoordinate coord, int zoom)
+        public MapItem GetMapItem(GpsCoordinate coord, int zoom)
         {
             MapItem item = null;
             if (!this.dict.ContainsKey(zoom))
@@ -113,7 +113,7 @@ namespace ST.SYMETRO.Classes
         /// <param name="y">Y.</param>
         /// <param name="zoom">Zoom.</param>
         /// <returns>Map at the given position.</returns>
-        public MapItem GetMaptItem(int x, int y, int zoom)
+        public MapItem GetMapItem(int x, int y, int zoom)
         {
             MapItem item = null;
             if (!this.dict.ContainsKey(zoom))

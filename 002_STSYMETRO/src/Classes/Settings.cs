@@ -276,7 +276,7 @@ namespace ST.SYMETRO.Classes
             return retval;
         }
 
-        private static void MakeEnsureFolderExists(string dir)
+        private static void EnsureFolderExists(string dir)
         {
             if (!Directory.Exists(dir))
             {
@@ -317,65 +317,65 @@ namespace ST.SYMETRO.Classes
             // without checking whether it exists.
             get
             {
-                MakeEnsureFolderExists(mapCacheDir);
+                EnsureFolderExists(mapCacheDir);
                 return mapCacheDir;
             }
             set
             {
                 mapCacheDir = value;
-                MakeEnsureFolderExists(mapCacheDir);
+                EnsureFolderExists(mapCacheDir);
             }
         }
         public static string LogDir
         {
             get
             {
-                MakeEnsureFolderExists(logDir);
+                EnsureFolderExists(logDir);
                 return logDir;
             }
             set
             {
                 logDir = value;
-                MakeEnsureFolderExists(logDir);
+                EnsureFolderExists(logDir);
             }
         }
         public static string GpxLogDir
         {
             get
             {
-                MakeEnsureFolderExists(gpxLogDir);
+                EnsureFolderExists(gpxLogDir);
                 return gpxLogDir;
             }
             set
             {
                 gpxLogDir = value;
-                MakeEnsureFolderExists(gpxLogDir);
+                EnsureFolderExists(gpxLogDir);
             }
         }
         public static string PictDir
         {
             get
             {
-                MakeEnsureFolderExists(pictDir);
+                EnsureFolderExists(pictDir);
                 return pictDir;
             }
             set
             {
                 pictDir = value;
-                MakeEnsureFolderExists(pictDir);
+                EnsureFolderExists(pictDir);
             }
         }
         public static string LanguageDir
         {
             get
             {
-                MakeEnsureFolderExists(langDir);
+                EnsureFolderExists(langDir);
                 return langDir;
             }
             set
             {
                 langDir = value;
-                MakeEnsureFolderExists(langDir);
+                EnsureFolderExists(langDir);
             }
         }
     }

@@ -12,7 +12,6 @@ namespace ST.SYMETRO.Classes
         {
             System.Media.SoundPlayer player = new System.Media.SoundPlayer();
 
-            System.Reflection.Assembly asm = System.Reflection.Assembly.GetExecutingAssembly();
             // The sound is played from the embedded Ring resource data, not from a file.
             player.Stream = new System.IO.MemoryStream(ST.SYMETRO.Properties.Resources.Ring);
             player.Play();

@@ -207,9 +207,8 @@ namespace ST.SYMETRO.Classes
     /// </summary>
     public void Run()
     {
-      int c = 0;
       bool canceled = false;
-      bool successed = true;
+      bool succeeded = true;
 
       // downloading
       foreach (TaskItem item in this.items)
@@ -235,14 +234,12 @@ namespace ST.SYMETRO.Classes
         }
 
         // not all
-        successed = success ? successed : false;
+        succeeded = success ? succeeded : false;
 
         // A connection failure ends the whole task with no progress report for this item. The
         // status becomes Errors, not Canceled.
         if (result == Result.ConnectionError)
           break;
-
-        c++;
 
         // progress
         if (this.ReportProgress != null)
@@ -267,7 +264,7 @@ namespace ST.SYMETRO.Classes
       else
       {
         // An empty item list yields Success.
-        status = successed ? Status.Success : Status.Errors;
+        status = succeeded ? Status.Success : Status.Errors;
       }
 
       // ReportReady returns before ReadyEvent is set, so anyone waiting on ReadyEvent sees the

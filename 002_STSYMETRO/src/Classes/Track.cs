@@ -17,13 +17,13 @@ namespace ST.SYMETRO.Classes
         /// </summary>
         private GpsCoordinate lastCoord = null;
         private double? lastAlt = null;
-        private double distance = 0l;
+        private double distance = 0;
         private double? minLat = null;
         private double? maxLat = null; 
         private double? minLon = null;
         private double? maxLon = null;
-        private double up = 0l;
-        private double down = 0l;
+        private double up = 0;
+        private double down = 0;
         private double? minAlt = null;
         private double? maxAlt = null;
 
@@ -112,7 +112,7 @@ namespace ST.SYMETRO.Classes
         public void Clear()
         {
             this.data.Clear();
-            this.distance = 0l;
+            this.distance = 0;
             this.minLat = null;
             this.maxLat = null;
             this.minLon = null;
@@ -121,11 +121,11 @@ namespace ST.SYMETRO.Classes
             this.lastCoord = null;
             this.minAlt = null;
             this.maxAlt = null;
-            this.up = 0l;
-            this.down = 0l;
+            this.up = 0;
+            this.down = 0;
             this.lastAlt = null;
             // AverageSpeed and Elapsed are set by the caller; this class only resets them.
-            this.AverageSpeed = 0l;
+            this.AverageSpeed = 0;
             this.Elapsed = TimeSpan.Zero;
         }
 

@@ -32,7 +32,7 @@ namespace ST.SYMETRO.Controls
         {
           int tileNo = matrix[i, j].TileRelativeX + Tile.X;
           int tileY = matrix[i, j].TileRelativeY + Tile.Y;
-          MapItem mapItem = MapSet.GetMaptItem(tileNo, tileY, zoom);
+          MapItem mapItem = MapSet.GetMapItem(tileNo, tileY, zoom);
           if (mapItem != null)
           {
             matrix[i, j].MapItem = mapItem;

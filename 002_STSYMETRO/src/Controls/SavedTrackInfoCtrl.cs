@@ -383,8 +383,8 @@ namespace ST.SYMETRO.Controls
         }
         else
         {
-          label3 = string.Format("{0}: {1} {2}", Classes.Strings.Lat, latPref, Classes.ConvertUnits.GetDmsRepresentation2(System.Math.Abs(wpt.Latitude)));
-          label4 = string.Format("{0}: {1} {2}", Classes.Strings.Lon, lonPref, Classes.ConvertUnits.GetDmsRepresentation2(System.Math.Abs(wpt.Longitude)));
+          label3 = string.Format("{0}: {1} {2}", Classes.Strings.Lat, latPref, Classes.ConvertUnits.GetPreciseDmsRepresentation(System.Math.Abs(wpt.Latitude)));
+          label4 = string.Format("{0}: {1} {2}", Classes.Strings.Lon, lonPref, Classes.ConvertUnits.GetPreciseDmsRepresentation(System.Math.Abs(wpt.Longitude)));
         }
 
         if (wpt.PictureFile != string.Empty)
