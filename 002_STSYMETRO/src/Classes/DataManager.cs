@@ -849,10 +849,10 @@ namespace ST.SYMETRO.Classes
                     distanceSinceLastLogging = 0;
                 }
 
-                TimeSpan timeSpan2 = DateTime.Now - lastSavingTime;
+                TimeSpan sinceLastSaving = DateTime.Now - lastSavingTime;
                 // Autosaves the draft once a minute, and only while updates keep arriving, since
                 // this check runs only on a position update.
-                if (timeSpan2.TotalSeconds >= 60)
+                if (sinceLastSaving.TotalSeconds >= 60)
                 {
                     GstLog.SaveToFile(Settings.LogDir + "_draft.gst", currentTrack, lapManager, DateTime.Now);
                     lastSavingTime = DateTime.Now;

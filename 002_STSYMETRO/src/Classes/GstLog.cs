@@ -79,7 +79,7 @@ namespace ST.SYMETRO.Classes
 						{
 							// Starts with CoordinatesValid set, since a waypoint always has
 							// latitude and longitude. Waypoint readers never test this bit.
-							flags = 1;
+							flags = (byte)Flags.CoordinatesValid;
 							if (point.Altitude != null)
 								flags |= (int)Flags.AltitudeValid;
 							if (point.Speed != null)
@@ -480,10 +480,10 @@ namespace ST.SYMETRO.Classes
 									// create waypoint
 									Waypoint waypoint = new Waypoint(lat, lon, comment);
 									waypoint.Altitude = null;
-									if ((flags & 0x02) != 0)
+									if ((flags & (byte)Flags.AltitudeValid) != 0)
 										waypoint.Altitude = alt;
 									waypoint.Speed = null;
-									if ((flags & 0x04) != 0)
+									if ((flags & (byte)Flags.SpeedValid) != 0)
 										waypoint.Speed = speed;
 									result.AddWaypoint(waypoint);
 								}
@@ -566,15 +566,15 @@ namespace ST.SYMETRO.Classes
 									// create waypoint
 									Waypoint waypoint = new Waypoint(lat, lon, comment);
 									waypoint.Altitude = null;
-									if ((flags & 0x02) != 0)
+									if ((flags & (byte)Flags.AltitudeValid) != 0)
 										waypoint.Altitude = alt;
 									waypoint.Speed = null;
-									if ((flags & 0x04) != 0)
+									if ((flags & (byte)Flags.SpeedValid) != 0)
 										waypoint.Speed = speed;
 									waypoint.Time = null;
 									// The time is built only when TimeValid is set, because unset
 									// times are stored as zeros and DateTime would throw.
-									if ((flags &0x10) != 0)
+									if ((flags & (byte)Flags.TimeValid) != 0)
 										waypoint.Time = new DateTime(year, month, day, hh, mm, ss);
 									result.AddWaypoint(waypoint);
 								}
@@ -756,21 +756,21 @@ namespace ST.SYMETRO.Classes
 				double speed = reader.ReadDouble();
 				string comment = reader.ReadString();
 				GpsCoordinate coordinate = null;
-				if ((flags & 1) != 0)
+				if ((flags & (byte)Flags.CoordinatesValid) != 0)
 					coordinate = new GpsCoordinate(lat, lon);
 				double? tAlt = null;
-				if ((flags & 2) != 0)
+				if ((flags & (byte)Flags.AltitudeValid) != 0)
 				{
 					tAlt = alt;
 				}
 				double? tSpeed = null;
-				if ((flags & 4) != 0)
+				if ((flags & (byte)Flags.SpeedValid) != 0)
 				{
 					tSpeed = speed;
 				}
 				// Version 4 stores no per-point time, so items load without one.
 				TrackItem item = new TrackItem(coordinate, tAlt, tSpeed, null);
-				item.IsWaypoint = (flags & 8) != 0;
+				item.IsWaypoint = (flags & (byte)Flags.Waypoint) != 0;
 				item.Description = comment;
 				item.SatCount = satCount;
 
@@ -851,26 +851,26 @@ namespace ST.SYMETRO.Classes
 
 				string comment = reader.ReadString();
 				GpsCoordinate coordinate = null;
-				if ((flags & 1) != 0)
+				if ((flags & (byte)Flags.CoordinatesValid) != 0)
 					coordinate = new GpsCoordinate(lat, lon);
 				double? tAlt = null;
-				if ((flags & 2) != 0)
+				if ((flags & (byte)Flags.AltitudeValid) != 0)
 				{
 					tAlt = alt;
 				}
 				double? tSpeed = null;
-				if ((flags & 4) != 0)
+				if ((flags & (byte)Flags.SpeedValid) != 0)
 				{
 					tSpeed = speed;
 				}
 				DateTime? time = null;
-				if ((flags & 16) != 0)
+				if ((flags & (byte)Flags.TimeValid) != 0)
 				{
 					time = new DateTime(date_year, date_month, date_day, 
 						time_hh, time_mm, time_ss);
 				}
 				TrackItem item = new TrackItem(coordinate, tAlt, tSpeed, time);
-				item.IsWaypoint = (flags & 8) != 0;
+				item.IsWaypoint = (flags & (byte)Flags.Waypoint) != 0;
 				item.Description = comment;
 				item.SatCount = satCount;
 
@@ -1030,10 +1030,10 @@ namespace ST.SYMETRO.Classes
 
 				Waypoint point = new Waypoint(lat, lon, comment);
 				point.Altitude = null;
-				if ((flags & 2) != 0)
+				if ((flags & (byte)Flags.AltitudeValid) != 0)
 					point.Altitude = alt;
 				point.Speed = null;
-				if ((flags & 4) != 0)
+				if ((flags & (byte)Flags.SpeedValid) != 0)
 					point.Speed = speed;
 
 				waypoints.Add(point);
@@ -1078,13 +1078,13 @@ namespace ST.SYMETRO.Classes
 
 				Waypoint point = new Waypoint(lat, lon, comment);
 				point.Altitude = null;
-				if ((flags & 2) != 0)
+				if ((flags & (byte)Flags.AltitudeValid) != 0)
 					point.Altitude = alt;
 				point.Speed = null;
-				if ((flags & 4) != 0)
+				if ((flags & (byte)Flags.SpeedValid) != 0)
 					point.Speed = speed;
 				point.Time = null;
-				if ((flags & 16) != 0)
+				if ((flags & (byte)Flags.TimeValid) != 0)
 				{
 					point.Time = new DateTime(date_year, date_month, date_day,
 						time_hh, time_mm, time_ss);

@@ -39,7 +39,7 @@ namespace ST.SYMETRO.Classes
 		private static Font satelliteDataFontInternal;
 		private static Font displayValueFontInternal;
 		private static Font displayTitleFontInternal;
-		private static Font displayTitleFontInternal2;
+		private static Font largeDisplayTitleFontInternal;
 		private static Font messageBoxFontInternal;
 		private static Font messageBoxBoldFont;
 
@@ -766,29 +766,29 @@ namespace ST.SYMETRO.Classes
 		}
 
 		/// <summary>
-		/// Valid font for data display title.
+		/// Valid large bold font for data display text.
 		/// </summary>
-		public static Font DisplayTitleFont2
+		public static Font LargeDisplayTitleFont
 		{
 			get
 			{
-				if (displayTitleFontInternal2 == null)
+				if (largeDisplayTitleFontInternal == null)
 				{
 					// As with BatteryFont, there is no HVGA branch, so HVGA gets null.
 					if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
 					{
-						displayTitleFontInternal2 = new Font("Tahoma", 16, FontStyle.Bold);
+						largeDisplayTitleFontInternal = new Font("Tahoma", 16, FontStyle.Bold);
 					}
 					else if (Program.FormFactor == Program.DeviceFormFactor.VGA)
 					{
-						displayTitleFontInternal2 = new Font("Tahoma", 16, FontStyle.Bold);
+						largeDisplayTitleFontInternal = new Font("Tahoma", 16, FontStyle.Bold);
 					}
 					else if (Program.FormFactor == Program.DeviceFormFactor.WVGA)
 					{
-						displayTitleFontInternal2 = new Font("Tahoma", 16, FontStyle.Bold);
+						largeDisplayTitleFontInternal = new Font("Tahoma", 16, FontStyle.Bold);
 					}
 				}
-				return displayTitleFontInternal2;
+				return largeDisplayTitleFontInternal;
 			}
 		}
 

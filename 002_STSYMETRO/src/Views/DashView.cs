@@ -27,7 +27,7 @@ namespace ST.SYMETRO.Views
     private bool timeInsteadOfSpeed;
     private Font coordFont;
     private Font normalFont;
-    private Font normalFont2;
+    private Font largeFont;
     private Font displayFont;
     private DataManager dataManager;
 
@@ -599,7 +599,7 @@ namespace ST.SYMETRO.Views
     {
       coordFont = PaintResources.ButtonFont;
       normalFont = PaintResources.DisplayTitleFont;
-      normalFont2 = PaintResources.DisplayTitleFont2;
+      largeFont = PaintResources.LargeDisplayTitleFont;
       displayFont = PaintResources.DisplayValueFont;
 
       if (Program.FormFactor == Program.DeviceFormFactor.QVGA)
@@ -686,7 +686,7 @@ namespace ST.SYMETRO.Views
       distanceTime.TitleFont = normalFont;
       distanceTime.TopTextFont = normalFont;
       distanceTime.MiddleTextFont = normalFont;
-      distanceTime.BottomTextFont = normalFont2;
+      distanceTime.BottomTextFont = largeFont;
 
       // Speed
       speed.BackColor = PaintResources.SchemedBackColor;
