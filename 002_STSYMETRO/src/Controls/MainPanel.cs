@@ -77,9 +77,9 @@ namespace ST.SYMETRO.Controls
         /// <summary>
         /// Map control item
         /// </summary>
-        public SlippyMapCtrl MapItem
+        public SlippyMapCtrl MapCtrl
         {
-            get { return mapView.MapItem; }
+            get { return mapView.MapCtrl; }
         }
 
         /// <summary>

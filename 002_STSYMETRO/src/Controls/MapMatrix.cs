@@ -25,14 +25,14 @@ namespace ST.SYMETRO.Controls
       // Cells are recreated, so tiles from an earlier position or zoom never linger. Cells with no
       // MapSet item keep a null MapItem and are skipped everywhere.
       FillMatrix();
-      Tile Tile = SlippyMapCalc.WorldToTilePos(coord.Latitude, coord.Longitude, zoom);
+      Tile tile = SlippyMapCalc.WorldToTilePos(coord.Latitude, coord.Longitude, zoom);
       for (int i = 0; i < 3; i++) 
       {
         for (int j = 0; j < 5; j++) 
         {
-          int tileNo = matrix[i, j].TileRelativeX + Tile.X;
-          int tileY = matrix[i, j].TileRelativeY + Tile.Y;
-          MapItem mapItem = MapSet.GetMapItem(tileNo, tileY, zoom);
+          int tileX = matrix[i, j].TileRelativeX + tile.X;
+          int tileY = matrix[i, j].TileRelativeY + tile.Y;
+          MapItem mapItem = MapSet.GetMapItem(tileX, tileY, zoom);
           if (mapItem != null)
           {
             matrix[i, j].MapItem = mapItem;

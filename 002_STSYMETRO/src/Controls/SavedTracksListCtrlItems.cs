@@ -22,8 +22,8 @@ namespace ST.SYMETRO.Controls {
 			/// </summary>
 			public void Clear() { parent.Clear(); data.Clear(); parent.InitVisibleItems(null); parent.Invalidate(); }
 
-			System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return (System.Collections.IEnumerator)data.GetEnumerator(); }
-			IEnumerator<SavedTracksListCtrlItem> IEnumerable<SavedTracksListCtrlItem>.GetEnumerator() { return (IEnumerator<SavedTracksListCtrlItem>)data.GetEnumerator(); }
+			System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return data.GetEnumerator(); }
+			IEnumerator<SavedTracksListCtrlItem> IEnumerable<SavedTracksListCtrlItem>.GetEnumerator() { return data.GetEnumerator(); }
 
 			public SavedTracksListCtrlItem this[int index] { get { return data[index]; } }
 			public int Count { get { return data.Count; } }

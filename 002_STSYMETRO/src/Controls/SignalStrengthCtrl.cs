@@ -49,7 +49,6 @@ namespace ST.SYMETRO.Controls
             doubleBufferHelper.Graphics.Clear(Color.White);
             int i = 0;
             SatelliteSignalStrengthData sss = DataManager.SatelliteSignalStrength;
-            bool gpsOk = DataManager.GpsOk;
             foreach (int? signal in sss)
             {
                 int scaledSignal = 0;

@@ -34,12 +34,12 @@ namespace ST.SYMETRO.Controls
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return (IEnumerator)data.GetEnumerator();
+            return data.GetEnumerator();
         }
 
         IEnumerator<SpinLabelCtrlItem> IEnumerable<SpinLabelCtrlItem>.GetEnumerator()
         {
-            return (IEnumerator<SpinLabelCtrlItem>)data.GetEnumerator();
+            return data.GetEnumerator();
         }
 
         public SpinLabelCtrlItem this[int index]

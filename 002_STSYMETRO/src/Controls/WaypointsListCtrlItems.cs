@@ -44,12 +44,12 @@ namespace ST.SYMETRO.Controls
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
-            return (System.Collections.IEnumerator) data.GetEnumerator();
+            return data.GetEnumerator();
         }
 
         IEnumerator<WaypointsListCtrlItem> IEnumerable<WaypointsListCtrlItem>.GetEnumerator()
         {
-            return (IEnumerator<WaypointsListCtrlItem>) data.GetEnumerator();
+            return data.GetEnumerator();
         }
 
         public WaypointsListCtrlItem this[int index]
@@ -58,7 +58,7 @@ namespace ST.SYMETRO.Controls
             {
                 // Throws ArgumentOutOfRangeException for an index below zero or not less than
                 // Count.
-                return (WaypointsListCtrlItem) data[index];
+                return data[index];
             }
         }
 

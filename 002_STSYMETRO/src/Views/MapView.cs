@@ -115,7 +115,7 @@ namespace ST.SYMETRO.Views
     /// <summary>
     /// Gets map control.
     /// </summary>
-    public SlippyMapCtrl MapItem
+    public SlippyMapCtrl MapCtrl
     {
       get
       {
