@@ -216,41 +216,41 @@ namespace ST.SYMETRO.Controls
       // When there is no parent image, the buffer is cleared here instead of in OnPaintBackground.
       if (bgInterface == null || bgInterface.BackgroundImage == null)
         dbh.Graphics.Clear(BackColor);
-      using (Brush brd = new SolidBrush(ForeColor))
+      using (Brush foreBrush = new SolidBrush(ForeColor))
       {
-        using (Brush brd2 = new SolidBrush(displayColor))
+        using (Brush displayBrush = new SolidBrush(displayColor))
         {
           if (titleText != null && titleText.Length != 0)
           {
             SizeF sizeDT = dbh.Graphics.MeasureString(titleText, titleFont);
             dbh.Graphics.DrawString(titleText, titleFont,
-              brd, (displayTitleRect.Width - sizeDT.Width) / 2 + displayTitleRect.Left, (lineHeight - sizeDT.Height) / 2 + displayTitleRect.Top);
+              foreBrush, (displayTitleRect.Width - sizeDT.Width) / 2 + displayTitleRect.Left, (lineHeight - sizeDT.Height) / 2 + displayTitleRect.Top);
           }
 
           if (displayText != null && displayText.Length != 0)
           {
             SizeF sizeD = dbh.Graphics.MeasureString(displayText, displayFont);
             dbh.Graphics.DrawString(displayText, displayFont,
-              brd2, (displayTextRect.Width - sizeD.Width) / 2 + displayTextRect.Left, (displayTextRect.Height - sizeD.Height) / 2 + displayTextRect.Top);
+              displayBrush, (displayTextRect.Width - sizeD.Width) / 2 + displayTextRect.Left, (displayTextRect.Height - sizeD.Height) / 2 + displayTextRect.Top);
           }
           if (topText != null && topText.Length != 0)
           {
             SizeF size1 = dbh.Graphics.MeasureString(topText, topTextFont);
             dbh.Graphics.DrawString(topText, topTextFont,
-              brd, (displayTopRect.Width - size1.Width) / 2 + displayTopRect.Left, (displayTopRect.Height - size1.Height) / 2 + displayTopRect.Top);
+              foreBrush, (displayTopRect.Width - size1.Width) / 2 + displayTopRect.Left, (displayTopRect.Height - size1.Height) / 2 + displayTopRect.Top);
           }
           // Middle text is ignored in TwoLines mode because displayMiddleRect stays empty there.
           if (middleText != null && middleText.Length != 0 && mode == DashCtrlMode.ThreeLines)
           {
             SizeF size2 = dbh.Graphics.MeasureString(middleText, middleTextFont);
             dbh.Graphics.DrawString(middleText, middleTextFont,
-              brd, (displayMiddleRect.Width - size2.Width) / 2 + displayMiddleRect.Left, (displayMiddleRect.Height - size2.Height) / 2 + displayMiddleRect.Top);
+              foreBrush, (displayMiddleRect.Width - size2.Width) / 2 + displayMiddleRect.Left, (displayMiddleRect.Height - size2.Height) / 2 + displayMiddleRect.Top);
           }
           if (bottomText != null && bottomText.Length != 0)
           {
             SizeF size3 = dbh.Graphics.MeasureString(bottomText, bottomTextFont);
             dbh.Graphics.DrawString(bottomText, bottomTextFont,
-              brd, (displayBottomRect.Width - size3.Width) / 2 + displayBottomRect.Left, (displayBottomRect.Height - size3.Height) / 2 + displayBottomRect.Top);
+              foreBrush, (displayBottomRect.Width - size3.Width) / 2 + displayBottomRect.Left, (displayBottomRect.Height - size3.Height) / 2 + displayBottomRect.Top);
           }
         }
       }

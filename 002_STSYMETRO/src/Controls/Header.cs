@@ -118,30 +118,30 @@ namespace ST.SYMETRO.Controls
             doubleBufferHelper.Graphics.Clear(BackColor);
 
             if (Program.FormFactor == Program.DeviceFormFactor.QVGA) {
-                int satellitesX_qvga = 5;
+                int satellitesX = 5;
                 // Right-aligned battery icon: 24 pixels wide with a 5 pixel margin. The percentage
                 // text is drawn to the left of it.
-                int batteryX_qvga = ClientRectangle.Width - 24 - 5;
-                int infoX_qvga = satellitesX_qvga + satelliteWidth + 5;
+                int batteryX = ClientRectangle.Width - 24 - 5;
+                int infoX = satellitesX + satelliteWidth + 5;
 
-                DrawBattery(batteryX_qvga, doubleBufferHelper.Graphics);
-                DrawSatellites(satellitesX_qvga, doubleBufferHelper.Graphics);
-                DrawInfo(infoX_qvga, doubleBufferHelper.Graphics);
+                DrawBattery(batteryX, doubleBufferHelper.Graphics);
+                DrawSatellites(satellitesX, doubleBufferHelper.Graphics);
+                DrawInfo(infoX, doubleBufferHelper.Graphics);
                 // The recording text starts after room for three icons: 16 + 5 + 16 + 5 + 16 = 58,
                 // plus a 5 pixel gap, gives 63.
-                DrawRecording(infoX_qvga + 63, doubleBufferHelper.Graphics);
+                DrawRecording(infoX + 63, doubleBufferHelper.Graphics);
             }
             else {
                 // Same layout as QVGA with every value doubled, so the recording text sits at
                 // +126.
-                int satellitesX_qvga = 10;
-                int batteryX_qvga = ClientRectangle.Width - 48 - 10;
-                int infoX_qvga = satellitesX_qvga + satelliteWidth + 10;
+                int satellitesX = 10;
+                int batteryX = ClientRectangle.Width - 48 - 10;
+                int infoX = satellitesX + satelliteWidth + 10;
 
-                DrawBattery(batteryX_qvga, doubleBufferHelper.Graphics);
-                DrawSatellites(satellitesX_qvga, doubleBufferHelper.Graphics);
-                DrawInfo(infoX_qvga, doubleBufferHelper.Graphics);
-                DrawRecording(infoX_qvga + 126, doubleBufferHelper.Graphics);
+                DrawBattery(batteryX, doubleBufferHelper.Graphics);
+                DrawSatellites(satellitesX, doubleBufferHelper.Graphics);
+                DrawInfo(infoX, doubleBufferHelper.Graphics);
+                DrawRecording(infoX + 126, doubleBufferHelper.Graphics);
             }
 
             doubleBufferHelper.Render(e.Graphics);
@@ -227,7 +227,7 @@ namespace ST.SYMETRO.Controls
                     // 40 = 15. A zero maximum or a missing value gives an empty bar, which also
                     // avoids dividing by zero.
                     if (satelliteSS.Max != 0 && satellite.HasValue)
-                        barHeight = this.satelliteHeight * (int)satellite.Value / (int)satelliteSS.Max;
+                        barHeight = this.satelliteHeight * satellite.Value / satelliteSS.Max;
 
 
                     // Each bar is offset by index * (width + 1), matching the 1 pixel gaps in

@@ -267,7 +267,7 @@ namespace ST.SYMETRO.Controls
       {
         if (zoomInRect.Contains(pt))
         {
-          slippyMapCtrl.ZoomInButttonClick();
+          slippyMapCtrl.ZoomInButtonClick();
         }
         // The press is cleared whether or not the click fired, so the pressed image disappears on
         // the next render.
@@ -279,7 +279,7 @@ namespace ST.SYMETRO.Controls
       {
         if (zoomOutRect.Contains(pt))
         {
-          slippyMapCtrl.ZoomOutButttonClick();
+          slippyMapCtrl.ZoomOutButtonClick();
         }
         pressedRect = Rectangle.Empty;
         return true;

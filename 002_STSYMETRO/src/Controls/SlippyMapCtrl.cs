@@ -772,7 +772,7 @@ namespace ST.SYMETRO.Controls
         /// <summary>
         /// Zoom out button handler
         /// </summary>
-        public void ZoomOutButttonClick()
+        public void ZoomOutButtonClick()
         {
             // At the limit the value is restored and the method returns before saving or
             // reloading, so an extra click costs nothing.
@@ -801,7 +801,7 @@ namespace ST.SYMETRO.Controls
         /// <summary>
         /// Zoom in button handler
         /// </summary>
-        public void ZoomInButttonClick()
+        public void ZoomInButtonClick()
         {
             zoom++;
             if (zoom > maxZoom)
