@@ -35,7 +35,7 @@ namespace ST.SYMETRO.Forms
 			satDataForm = new SatelliteDataForm(this);
 			
 			// The result is never used; layout comes from docking instead.
-			int field = CoreDLL.GetSystemMetrics(CoreDLL.SystemMetric.SM_CYFULLSCREEN);
+			CoreDLL.GetSystemMetrics(CoreDLL.SystemMetric.SM_CYFULLSCREEN);
 			
 			InitBottomPanel();			
 			InitMainPanel();

@@ -765,17 +765,16 @@ namespace ST.SYMETRO.Forms
 			// 240 by 240. This is why the rows below it, and the form heights set in OnLoad,
 			// depend on the screen width.
 			int width = (ClientSize.Width / 2);
-			int height2 = width;
 
 			// Вывод спутников
 			satDataView.Location = new Point(0, lbTop.Bottom + 1);
-			satDataView.Size = new Size(width, height2);
+			satDataView.Size = new Size(width, width);
 
 			// Панель справа
 			rightPanel.Location = new Point(satDataView.Right + 1, lbTop.Bottom + 1);
 			// The right panel takes the rest of the width after the sky view and its 1-pixel gap.
 			// This depends on satDataView being placed first, because its Right edge is read here.
-			rightPanel.Size = new Size(ClientSize.Width - rightPanel.Left, height2);
+			rightPanel.Size = new Size(ClientSize.Width - rightPanel.Left, width);
 
 			// Если экран QVGA
 			if (Program.FormFactor == ST.SYMETRO.Classes.Program.DeviceFormFactor.QVGA)
@@ -845,14 +844,14 @@ namespace ST.SYMETRO.Forms
 				// With the minimum QVGA width of 240, this centers two 70-wide buttons with a 5
 				// gap: (240 - 145) / 2 = 47, so the buttons sit at 47 and 122. If the client width
 				// is under 145, the left offset goes negative and the buttons are clipped.
-				int width2 = (ClientSize.Width - 70 - 70 - 5) / 2;
+				int buttonsX = (ClientSize.Width - 70 - 70 - 5) / 2;
 				// This centers the button vertically in whatever height the bottom panel got. If
 				// the panel is shorter than the button, the offset becomes negative.
-				int height3 = (bottomPanel.Height - 30) / 2;
+				int buttonsY = (bottomPanel.Height - 30) / 2;
 
-				gpsOnButton.Location = new Point(width2, height3);
+				gpsOnButton.Location = new Point(buttonsX, buttonsY);
 				gpsOnButton.Size = new Size((70), 30);
-				gpsOffButton.Location = new Point(gpsOnButton.Right + 5, height3);
+				gpsOffButton.Location = new Point(gpsOnButton.Right + 5, buttonsY);
 				gpsOffButton.Size = new Size((70), 30);
 			}
 			else
@@ -860,14 +859,14 @@ namespace ST.SYMETRO.Forms
 				// This centers two 140-wide buttons with a 10 gap. At width 480 the offset is (480
 				// - 290) / 2 = 95. Changing either button size or the gap means changing the
 				// constant here and the Right + gap offset below it.
-				int width2 = (ClientSize.Width - 140 - 140 - 10) / 2;
+				int buttonsX = (ClientSize.Width - 140 - 140 - 10) / 2;
 				// This uses the same vertical centering as the QVGA branch, but for a 60-tall
 				// button.
-				int height3 = (bottomPanel.Height - 60) / 2;
+				int buttonsY = (bottomPanel.Height - 60) / 2;
 
-				gpsOnButton.Location = new Point(width2, height3);
+				gpsOnButton.Location = new Point(buttonsX, buttonsY);
 				gpsOnButton.Size = new Size((140), 60);
-				gpsOffButton.Location = new Point(gpsOnButton.Right + 10, height3);
+				gpsOffButton.Location = new Point(gpsOnButton.Right + 10, buttonsY);
 				gpsOffButton.Size = new Size((140), 60);
 			}
 		}

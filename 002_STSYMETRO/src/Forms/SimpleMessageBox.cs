@@ -105,7 +105,6 @@ namespace ST.SYMETRO.Forms
 		protected override void OnLoad(EventArgs e)
 		{
 			int width;
-			int width_;
 
 			base.OnLoad(e);
 
@@ -141,7 +140,7 @@ namespace ST.SYMETRO.Forms
 			{
 				// Q leaves a 5-pixel margin, and other form factors leave 10. On a 240-wide
 				// screen, for example, the box is 235 wide.
-				width = (int)Program.ScreenResolution.Width - 5;
+				width = Program.ScreenResolution.Width - 5;
 
 				if (Program.ScreenProportion == Program.DeviceScreenProportion.Square)
 				{
@@ -171,15 +170,15 @@ namespace ST.SYMETRO.Forms
 			}
 			else
 			{
-				width_ = (int)Program.ScreenResolution.Width - 10;
+				width = Program.ScreenResolution.Width - 10;
 
 				if (messageBoxSize == MessageBoxSize.Normal)
 				{
-					Size = new Size(width_, 240);
+					Size = new Size(width, 240);
 				}
 				else if (messageBoxSize == MessageBoxSize.Double)
 				{
-					Size = new Size(width_, 300);
+					Size = new Size(width, 300);
 				}
 			}
 			

@@ -99,20 +99,20 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
         void changeCacheDirButton_Click(object sender, EventArgs e)
         {
             Cursor.Current = Cursors.WaitCursor;
-            SelectFolderForm selectXml = new SelectFolderForm(Classes.Program.MainForm);
-            selectXml.DirectoryPath = Classes.Settings.MapCacheDir;
-            DialogResult dr = selectXml.ShowDialog();
+            SelectFolderForm selectDirForm = new SelectFolderForm(Classes.Program.MainForm);
+            selectDirForm.DirectoryPath = Classes.Settings.MapCacheDir;
+            DialogResult dr = selectDirForm.ShowDialog();
             if (dr == DialogResult.OK)
             {
                 Cursor.Current = Cursors.WaitCursor;
-                string path = selectXml.DirectoryPath;
+                string path = selectDirForm.DirectoryPath;
                 Classes.Settings.MapCacheDir = path;
                 // Maps are reloaded so the map set reads tiles from the new folder immediately.
                 Classes.Program.MapSet.LoadMaps();
                 currentCacheLocationTextbox.Text = Classes.Settings.MapCacheDir;
             }
             Cursor.Current = Cursors.Default;
-            selectXml.Dispose();
+            selectDirForm.Dispose();
         }
 
         /// <summary>

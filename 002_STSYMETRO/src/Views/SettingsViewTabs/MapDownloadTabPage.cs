@@ -672,24 +672,24 @@ namespace ST.SYMETRO.Views.SettingsViewTabs
 
                 // Centers the 100-pixel preview images horizontally. For example, a width of 480
                 // gives x = 190.
-                int rr = (this.ClientSize.Width - 100) / 2;
+                int imageX = (this.ClientSize.Width - 100) / 2;
 
-                currentTrackDownloadImage.Location = new Point(rr, 110);
+                currentTrackDownloadImage.Location = new Point(imageX, 110);
                 currentTrackDownloadImage.Size = new Size(100, 40);
 
-                backgroundTrackDownloadImage.Location = new Point(rr, 110);
+                backgroundTrackDownloadImage.Location = new Point(imageX, 110);
                 backgroundTrackDownloadImage.Size = new Size(100, 40);
 
-                currentPositionDownloadImage.Location = new Point(rr, 110);
+                currentPositionDownloadImage.Location = new Point(imageX, 110);
                 currentPositionDownloadImage.Size = new Size(100, 40);
 
-                lastKnownPositionDownloadImage.Location = new Point(rr, 110);
+                lastKnownPositionDownloadImage.Location = new Point(imageX, 110);
                 lastKnownPositionDownloadImage.Size = new Size(100, 40);
 
-                downloadPointDownloadImage.Location = new Point(rr, 110);
+                downloadPointDownloadImage.Location = new Point(imageX, 110);
                 downloadPointDownloadImage.Size = new Size(100, 40);
 
-                wrongActionDownloadImage.Location = new Point(rr, 110);
+                wrongActionDownloadImage.Location = new Point(imageX, 110);
                 wrongActionDownloadImage.Size = new Size(100, 40);
 
                 rendererLabel.Size = new Size(this.ClientSize.Width - 20, 30);
