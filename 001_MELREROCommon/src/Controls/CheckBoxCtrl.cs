@@ -74,15 +74,15 @@ namespace ST.Common.Controls
                 0, 0, normalImage.Width, normalImage.Height, GraphicsUnit.Pixel, attr);
             }
             // Gap between the box image and the text, smaller on QVGA screens.
-            int where = 5; //间隔
+            int gap = 5; //间隔
             if (DeviceHelper.FormFactor == DeviceHelper.DeviceFormFactor.QVGA)
             {
-                where = 2;
+                gap = 2;
             }
             
             SizeF size = dbh.Graphics.MeasureString(Text, this.Font);
             // Text is centred vertically on the control height, not the image height.
-            dbh.Graphics.DrawString(Text, this.Font, brush, imageSize + where, (this.Height - size.Height) / 2);
+            dbh.Graphics.DrawString(Text, this.Font, brush, imageSize + gap, (this.Height - size.Height) / 2);
             dbh.Render(e.Graphics);
             base.OnPaint(e);
         }
