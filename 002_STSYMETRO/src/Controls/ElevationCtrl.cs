@@ -410,7 +410,7 @@ namespace ST.SYMETRO.Controls
             }
         }
 
-        private void DrawAxles(Graphics graphics)
+        private void DrawAxes(Graphics graphics)
         {
             graphics.DrawLine(PaintResources.BlackPen, viewRect.Left, viewRect.Bottom, viewRect.Right, viewRect.Bottom);
             graphics.DrawLine(PaintResources.BlackPen, viewRect.Left, viewRect.Top, viewRect.Left, viewRect.Bottom);
@@ -590,7 +590,7 @@ namespace ST.SYMETRO.Controls
                 CreateWaypointFont(doubleBufferHelper.Graphics);
             }
 
-            DrawAxles(doubleBufferHelper.Graphics);
+            DrawAxes(doubleBufferHelper.Graphics);
             DrawCurrentSpeed(doubleBufferHelper.Graphics);
             DrawBackgroundSpeed(doubleBufferHelper.Graphics);
             DrawCurrentTrack(doubleBufferHelper.Graphics);
