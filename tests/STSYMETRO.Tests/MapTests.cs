@@ -54,7 +54,7 @@ namespace STSYMETRO.Tests
             MapSet mapSet = new MapSet();
             mapSet.LoadMaps();
             Assert.Equal(ready.TotalCount, mapSet.Tiles.Count);
-            Assert.NotNull(mapSet.GetMaptItem(new GpsCoordinate(50.085, 14.425), 12));
+            Assert.NotNull(mapSet.GetMapItem(new GpsCoordinate(50.085, 14.425), 12));
         }
 
         [Fact]
