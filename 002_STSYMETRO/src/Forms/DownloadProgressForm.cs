@@ -88,7 +88,7 @@ namespace ST.SYMETRO.Forms
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
-			int w, h;
+			int w;
 			switch (Program.FormFactor)
 			{
 				case Program.DeviceFormFactor.QVGA:
