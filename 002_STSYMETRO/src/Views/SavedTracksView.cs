@@ -62,7 +62,7 @@ namespace ST.SYMETRO.Views {
 
             Cursor.Current = Cursors.WaitCursor;
 
-            SavedTracksListCtrlItem checkedItem = null;
+            SavedTracksListCtrlItem selectedItem = null;
             foreach (string fileName in sortedFiles) {
                 string ext = Path.GetExtension(fileName).ToLower();
                 SavedTracksListCtrlItem item = new SavedTracksListCtrlItem();
@@ -93,7 +93,7 @@ namespace ST.SYMETRO.Views {
                 }
 
                 if (selectedTrack == fileName) {
-                    checkedItem = item;
+                    selectedItem = item;
                 }
 
                 // Every file gets its description loaded, but unknown types are then not added to
@@ -105,8 +105,8 @@ namespace ST.SYMETRO.Views {
                 }
             }
 
-            if (checkedItem != null) {
-                savedTracksCtrl.FocusItem(checkedItem);
+            if (selectedItem != null) {
+                savedTracksCtrl.FocusItem(selectedItem);
             }
 
             Cursor.Current = Cursors.Default;
@@ -420,7 +420,7 @@ namespace ST.SYMETRO.Views {
                             Strings.Waypoints);
                     }
                 } else {
-                    item.BottomText = string.Format("<Errors occurred>");
+                    item.BottomText = "<Errors occurred>";
                 }
             } else if (item.Type == SavedTracksListCtrlItem.LogType.Gpx) {
                 GpxLogReader gpx = new GpxLogReader();
